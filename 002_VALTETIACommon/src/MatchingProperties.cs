@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALTETIA.Languages;
+
+namespace VALTETIA.Common
+{
+    public class MatchingProperties
+    {
+        private static readonly String StartOfPatternMatch =
+                @"(" +
+                @"(?<head>^|[^\$\£\w])";
+
+        private static readonly String EndOfPatternMatch =
+                @"(" +
+                @"(?<country>\({0,1}\+[0-9]{1,3}\){0,1}){0,1}" +
+                @"(?<seperator>\s{0,1}[/\.\-]{0,1}\s{0,1})" +
+                @"(?<code>\([0-9]{0,6}\)){0,1}" +
+                @"(?<body>\s{0,1}[/\.\-0-9\s\(\)]*[0-9]{1,15})" +
+                @")" +
+                @"(?<tail>[^@\$\£\w]|$)" +
+                @")";
+
+        private static readonly String GeneralEmailMatch =
+                @"((?<email>" +
+                @"[a-zA-Z0-9_\-\.][-\w]*(?:\.[-\w]+)*@\w[-\w]*(?:\.[-\w]+){1,9}" +
+                @"))";
+
+        private static readonly String GeneralPasscodeMatchPrefix =
+                @"((?i)\b";
+
+        private static readonly String GeneralPasscodeMatch =
+                @"([^\w0-9#\*]*)" +
+                @"(?<passcode>[0-9#\*\s]+))";
+
+        public bool this[ValidationTest test]
+        {
+            get { return ((_validationTests & (UInt32)test) == (UInt32)test); }
+            set
+            {
+                if (value)
+                {
+                    _validationTests |= (UInt32)test;
+                }
+                else
+                {
+                    _validationTests &= ~(UInt32)test;
+                }
+            }
+        }
+
+        public bool SearchForEmail { get; private set; }
+        public bool SearchForPasscode { get; private set; }
+
+        public String MatchPattern { get; private set; }
+
+        public ILocale Locale { get; private set; }
+
+        public Int32 MinDigits { get; private set; }
+
+        private UInt32 _validationTests = 0x7F;
+
+        #region Constructor
+        public MatchingProperties(ILocale locale, Boolean email, Boolean passcode)
+            : this(locale, email, passcode, passcode ? ConferencePasscode.PasscodeTokenForRegex(locale.CustomPasscodeTokens) : String.Empty)
+        {
+        }
+
+        public MatchingProperties(ILocale locale, Boolean email, Boolean passcode, String passcodeTokens)
+        {
+            this.SearchForEmail = email;
+            this.SearchForPasscode = passcode && !String.IsNullOrEmpty(passcodeTokens);
+            this.Locale = locale;
+
+            this.MatchPattern = MatchPattern +
+                StartOfPatternMatch + BuildCustomMatchingPattern(locale.CustomPatternMatchingRules) + EndOfPatternMatch;
+
+            if (SearchForEmail)
+            {
+                this.MatchPattern += @"|" + GeneralEmailMatch;
+            }
+
+            if (SearchForPasscode)
+            {
+                this.MatchPattern += @"|" + GeneralPasscodeMatchPrefix + passcodeTokens + GeneralPasscodeMatch;
+            }
+
+            this.MinDigits = DefaultMinDigits;
+            foreach (IRangeMatchingRule range in locale.CustomRangeMatchingRules)
+            {
+                if (range.RangeFrom.Length < this.MinDigits)
+                {
+                    this.MinDigits = range.RangeFrom.Length;
+                }
+            }
+        }
+        #endregion
+
+        public enum ValidationTest
+        {
+            PhoneFormat = 1 << 0,
+            MinimumDigits = 1 << 1,
+            IpAddress = 1 << 2,
+            MixedSeparators = 1 << 3,
+            RepeatingSeparators = 1 << 4,
+            MatchedBraces = 1 << 5,
+            DateFormat = 1 << 6
+        }
+
+        private const Int32 DefaultMinDigits = 6;
+
+        public static String BuildCustomMatchingPattern(List<IPatternMatchingRule> patterns)
+        {
+            String output = String.Empty;
+
+            String combined = String.Join("|",
+                patterns.ConvertAll<String>(p => p.Rule).ToArray<String>());
+
+            if (!String.IsNullOrEmpty(combined))
+            {
+                output = String.Format(@"((?:\s*)(?:\b)(?<custom>{0})(?:\b))", combined) + @"|";
+            }
+
+            return output;
+        }
+    }
+}

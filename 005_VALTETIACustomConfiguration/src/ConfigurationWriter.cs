@@ -1,0 +1,130 @@
+using System;
+using System.Collections;
+using System.Resources;
+using System.IO;
+using System.Windows.Forms;
+
+
+namespace VALTETIA.CustomConfiguration
+{
+    /// <summary>
+    /// ItemType and Key let the writer group items into containers keyed by the type's short Name.
+    /// </summary>
+    public abstract class ConfigurationItem
+    {
+        private Type itemType;
+
+        internal Type ItemType { get { return itemType; } }
+
+        internal String Key
+        {
+            get { return itemType.Name; }
+        }
+
+        internal ConfigurationItem(Type configurationItemType)
+        {
+            itemType = configurationItemType;
+        }
+    }
+
+    /// <summary>
+    /// Collects items grouped by type; nothing reaches disk until CreateResource is called.
+    /// </summary>
+    public class ConfigurationWriter
+    {
+        private Hashtable configuration;
+
+        public ConfigurationWriter()
+        {
+            configuration = new Hashtable();
+        }
+
+        public void AddItem<TConfigurationItem>(TConfigurationItem i)
+            where TConfigurationItem : class, ISerializedConfigurationItem, new()
+        {
+            SerializedConfigurationItem<TConfigurationItem> item =
+                new SerializedConfigurationItem<TConfigurationItem>(i);
+
+            // Creates the container on first use of a type; later items of that type are appended
+            // and duplicates are kept.
+            if (!configuration.ContainsKey(item.Key))
+            {
+                ConfigurationItemContainer container = new ConfigurationItemContainer(item.ItemType);
+                configuration.Add(item.Key, container);
+            }
+            (configuration[item.Key] as ConfigurationItemContainer).Add(item);
+        }
+
+        /// <summary>
+        /// Copies every stored item of this type from an existing reader; a null reader adds
+        /// nothing.
+        /// </summary>
+        public void AddList<TConfigurationItem>(ConfigurationReader cr)
+            where TConfigurationItem : class, ISerializedConfigurationItem, new()
+        {
+            if (cr != null)
+            {
+                foreach (TConfigurationItem item in cr.GetItemList<TConfigurationItem>())
+                {
+                    AddItem<TConfigurationItem>(item);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Copies the single stored item of this type; nothing is added when the reader is null or
+        /// holds zero or several.
+        /// </summary>
+        public void AddItem<TConfigurationItem>(ConfigurationReader cr)
+            where TConfigurationItem : class, ISerializedConfigurationItem, new()
+        {
+            if (cr != null)
+            {
+                TConfigurationItem item = cr.GetItem<TConfigurationItem>();
+                if (item != null)
+                {
+                    AddItem<TConfigurationItem>(item);
+                }
+            }
+        }
+
+        public void CreateResource(String filename)
+        {
+            String configFileUpdateLocksID = ConfigurationLock.ConfigFileUpdateLock;
+            // Holds the same machine-wide mutex as the file-reading ConfigurationReader for the
+            // whole write.
+            ConfigurationLock.PerformLockedAction(configFileUpdateLocksID, delegate()
+            {
+                ResourceWriter resource = new ResourceWriter(filename);
+
+                foreach (DictionaryEntry enumerator in configuration)
+                {
+                    resource.AddResource(enumerator.Key as String, enumerator.Value);
+                }
+
+                // Generate writes the resource table; entries added before it are kept only in
+                // memory.
+                resource.Generate();
+                resource.Close();
+            });
+
+          
+        }
+
+        /// <summary>
+        /// Not locked and not closed, so the caller still owns the stream and can rewind and read
+        /// it.
+        /// </summary>
+        public void CreateResource(MemoryStream memory)
+        {
+            ResourceWriter resource = new ResourceWriter(memory);
+
+            foreach (DictionaryEntry enumerator in configuration)
+            {
+                resource.AddResource(enumerator.Key as String, enumerator.Value);
+            }
+
+            resource.Generate();
+        }
+    }
+}
