@@ -1,0 +1,9 @@
+namespace VALTETIA.Common
+{
+    /// <summary>
+    /// Common base of the pattern and range matching rules.
+    /// </summary>
+    public interface IMatchingRule
+    {
+    }
+}
