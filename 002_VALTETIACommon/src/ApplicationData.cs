@@ -19,6 +19,7 @@ namespace VALTETIA.Common
         public enum CollaborationRegistryElement
         {
             ConferenceDetails,
+            Helper,
         }
 
         public const String AppRootKey = @"SOFTWARE\Galdevia\VALTETIA";

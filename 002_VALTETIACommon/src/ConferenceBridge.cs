@@ -8,7 +8,7 @@ namespace VALTETIA.Common
 {
     public class ConferenceBridge
     {
-        private static readonly String AccessNumberKeyMatch = String.Format(@"{0}\d+", AccessNumberKeyPrefix);
+        private static readonly String AccessNumberKeyMatch = String.Format(@"(?i){0}\d+", AccessNumberKeyPrefix);
         private const String AccessNumberKeyPrefix = "AccessNumber";
         private const String AccessNumberRegistryKeyFormat = AccessNumberKeyPrefix + "{0}";
 

@@ -82,7 +82,7 @@ namespace VALTETIA.Common
         /// This pattern is not anchored, so any subkey name containing "Bridge" followed by a digit
         /// matches. That applies both when loading and when deleting.
         /// </summary>
-        private static readonly string BridgeKeyMatch = String.Format("{0}\\d+", BridgeKeyPrefix);
+        private static readonly string BridgeKeyMatch = String.Format("(?i){0}\\d+", BridgeKeyPrefix);
         private const string BridgeRegistryKeyFormat = BridgeKeyPrefix + "{0}";
 
         public List<ConferenceBridge> ConferenceBridges { get; private set; }

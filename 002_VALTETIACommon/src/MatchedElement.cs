@@ -474,7 +474,7 @@ namespace VALTETIA.Common
                         if (nonHeadTokenIndex == braceTokens.Length - 1 && !(possibleClosingTail.Contains(")")))
                         {
                             string matched = match.ToString().Substring(0, match.ToString().Length - TailResult.Length);
-                            int index = matched.IndexOf('(') + emptyCharScanLength;
+                            int index = emptyCharScanLength;
                             matched = matched.Substring(index);
                             // Leading whitespace after the '(' is skipped, and Index moves forward
                             // by the same amount.

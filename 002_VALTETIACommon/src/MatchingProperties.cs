@@ -73,7 +73,7 @@ namespace VALTETIA.Common
             this.Locale = locale;
 
             this.MatchPattern = MatchPattern +
-                StartOfPatternMatch + BuildCustomMatchingPattern(locale.CustomPatternMatchingRules) + EndOfPatternMatch;
+                StartOfPatternMatch + "(?:" + BuildCustomMatchingPattern(locale.CustomPatternMatchingRules) + EndOfPatternMatch + ")";
 
             if (SearchForEmail)
             {
@@ -104,7 +104,13 @@ namespace VALTETIA.Common
             MixedSeparators = 1 << 3,
             RepeatingSeparators = 1 << 4,
             MatchedBraces = 1 << 5,
-            DateFormat = 1 << 6
+            DateFormat = 1 << 6,
+            // The phone format test under the name the Outlook add-in uses: turned off, a bare run
+            // of digits from a contact's number field still matches.
+            Strict = PhoneFormat,
+            // Off by default (outside 0x7F): short digit runs such as postal codes stay rejected
+            // by MinimumDigits unless a caller allows them.
+            allowPostalCodes = 1 << 7
         }
 
         private const Int32 DefaultMinDigits = 6;

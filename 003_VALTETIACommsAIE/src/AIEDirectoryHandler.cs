@@ -1,7 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using VALTETIA.CommsIPPhone;
-using VALTETIA.CommsDTO;
 
 namespace VALTETIA.CommsAIE
 {

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
-using VALTETIA.CommsIPPhone;
-using VALTETIA.CommsDTO;
 
 namespace VALTETIA.CommsAIE
 {

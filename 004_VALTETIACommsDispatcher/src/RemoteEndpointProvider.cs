@@ -149,12 +149,12 @@ namespace VALTETIA.CommsDispatcher
                     resp.outgoingCalls != null && resp.outgoingCalls.Length > 0)
                 {
                     callStatus = resp.outgoingCalls[0].call.callStatusEnum;
-                    if (callStatus == TPC_StatusType.Connected)
+                    if (callStatus == TPC_StatusType.CallConnected)
                     {
                         retValue = true;
                         break;
                     }
-                    else if (callStatus == TPC_StatusType.Dialing)
+                    else if (callStatus == TPC_StatusType.CallInitial)
                     {
                         continue;
                     }
@@ -236,7 +236,7 @@ namespace VALTETIA.CommsDispatcher
         {
             string retValue = "<no message>";
 
-            if (resp != null && resp.result == TPC_ResultType.Failure && !string.IsNullOrEmpty(resp.errorMsg))
+            if (resp != null && resp.result == TPC_ResultType.Failed && !string.IsNullOrEmpty(resp.errorMsg))
             {
                 retValue = resp.errorMsg;
             }

@@ -107,10 +107,10 @@ namespace VALTETIA.HelpLauncher
                 {
                     switch (config.CrmAdapter)
                     {
-                        case Galdevia.VALTETIA.CrmIntegration.Types.CrmAdapterType.Dynamics:
+                        case Galdevia.VALTETIA.CrmIntegration.Types.CrmAdapterType.Dynamics4_0:
                             result = Path.Combine(helpDirectory, HelpConfiguration.Dynamics);
                             break;
-                        case Galdevia.VALTETIA.CrmIntegration.Types.CrmAdapterType.Salesforce:
+                        case Galdevia.VALTETIA.CrmIntegration.Types.CrmAdapterType.Sfdc:
                             result = Path.Combine(helpDirectory, HelpConfiguration.Salesforce);
                             break;
                     }

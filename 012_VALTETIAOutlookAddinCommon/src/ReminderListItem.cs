@@ -259,7 +259,7 @@ namespace VALTETIA.OutlookAddinCommon
                 if (conf != null)
                 {
                     CalledParty = conf.ConferenceParty;
-                    ReminderAction = (conf.IsHost) ? ReminderAction.Host : ReminderAction.Join;
+                    ReminderAction = (conf.IsHost) ? ReminderAction.HostConference : ReminderAction.JoinConference;
                     WebCollaborationUrl = conf.WebCollaborationUrl;
                 }
 

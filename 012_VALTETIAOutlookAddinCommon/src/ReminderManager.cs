@@ -19,6 +19,20 @@ namespace VALTETIA.OutlookAddinCommon
 
         private Reminders reminderCollection;
 
+        /// <summary>
+        /// Takes over Outlook's reminders for the add-in: its reminder collection's show, add,
+        /// change and remove events.
+        /// </summary>
+        public ReminderManager(OutlookAddinCommon addIn)
+        {
+            outlookAddIn = addIn;
+            reminderCollection = addIn.Application.Reminders;
+            reminderCollection.BeforeReminderShow += OnBeforeReminderShow;
+            reminderCollection.ReminderAdd += OnReminderAdd;
+            reminderCollection.ReminderChange += OnReminderChange;
+            reminderCollection.ReminderRemove += OnReminderRemove;
+        }
+
         private void SetupReminderForm()
         {
             if (reminderForm == null)

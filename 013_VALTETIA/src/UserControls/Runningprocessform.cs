@@ -269,6 +269,9 @@ namespace VALTETIA.UserControls
             List<string> output = new List<string>();
             foreach (Process p in Process.GetProcesses())
             {
+                // Mono reads the name from /proc only now and throws for a process that ended
+                // since the list was taken (Windows takes the names with the list): skip it.
+                try { p.ProcessName.ToString(); } catch (InvalidOperationException) { continue; }
                 if (pnames.Contains(p.ProcessName))
                 {
                     string info = p.ProcessName + ".exe";
