@@ -103,13 +103,13 @@ namespace VALTETIA.BrowserAddin
 		{
 			get
 			{
-				return (string) localMachineKey.GetValue(ApplicationData.RegistryElement.InstallDir.ToString(), String.Empty);
+				return (string) localMachineKey.GetValue(ApplicationData.RegistryElement.InstallDirectory.ToString(), String.Empty);
 			}
 			set
 			{
 				RegistryKey rootKey = Registry.LocalMachine.CreateSubKey(ApplicationData.BrowserAddin.Registry);
 
-				rootKey.SetValue(ApplicationData.RegistryElement.InstallDir.ToString(), value);
+				rootKey.SetValue(ApplicationData.RegistryElement.InstallDirectory.ToString(), value);
                 ConfigureLogger();
 			}
 		}

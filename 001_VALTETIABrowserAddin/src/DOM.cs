@@ -38,6 +38,22 @@ namespace VALTETIA.BrowserAddin
 			cssConfiguration = css;
 		}
 
+		/// <summary>
+		/// Marks the numbers of the whole document. The first pass over a document locks it and
+		/// registers for its changes, so later passes over the same document do not register again.
+		/// </summary>
+		public void TraverseDocument()
+		{
+			if (document.getElementById(Constants.DOMLock) == null)
+			{
+				LockDom();
+				StartChangeNotification();
+			}
+
+			if (TraverseDocument((IHTMLDOMNode)document.body))
+				UpdatePage();
+		}
+
 		private void LockDom()
 		{
 			IHTMLElement lockElm = document.createElement(Constants.DOMLockID);
@@ -61,7 +77,7 @@ namespace VALTETIA.BrowserAddin
 				Guid IDD_HTMLDocument2 = new Guid("{3050F648-98B5-11CF-BB82-00AA00BDCE0B}");
 				Marshal.QueryInterface(ptrHtmlDocument, ref IDD_HTMLDocument2, out ptrHtmlDocument2);
 
-				object myDoc = Marshal.GetUniqueObjectForIUnknown(ptrHtmlDocument2);
+				object myDoc = Marshal.GetObjectForIUnknown(ptrHtmlDocument2);
 				Marshal.Release(ptrHtmlDocument);
 				Marshal.Release(ptrHtmlDocument2);
 

@@ -113,19 +113,22 @@ namespace VALTETIA.Common
         public static ConferenceConfiguration LoadFromRegistry()
         {
             ConferenceConfiguration retValue = null;
+            // Mono's registry drops every open handle of a key when another handle of it closes, so
+            // the limits, which open and close this key, are read before the key is held open.
+            uint maxBridges = MaxNumberOfBridges, maxAccessNumbers = MaxNumberOfAccessNumbers;
 
             using (RegistryKey localMachineKey = Registry.CurrentUser.CreateSubKey(CollaborationRegistryRoot))
             {
                 using (RegistryKey conferenceDetailsKey = localMachineKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.ConferenceDetails.ToString()))
                 {
-                    retValue = LoadFromRegistry(conferenceDetailsKey);
+                    retValue = LoadFromRegistry(conferenceDetailsKey, maxBridges, maxAccessNumbers);
                 }
             }
 
             return retValue;
         }
 
-        private static ConferenceConfiguration LoadFromRegistry(RegistryKey key)
+        private static ConferenceConfiguration LoadFromRegistry(RegistryKey key, uint maxBridges, uint maxAccessNumbers)
         {
             ConferenceConfiguration retValue = null;
 
@@ -156,7 +159,7 @@ namespace VALTETIA.Common
                             details620.HostWebCollaborationUrl));
 
                     retValue = new ConferenceConfiguration(conferenceBridges);
-                    retValue.PersistData(key);
+                    retValue.PersistData();
                     ConferenceDetailsVersion620.CleanRegistry();
                 }
             }
@@ -173,7 +176,7 @@ namespace VALTETIA.Common
                             // Invalid or surplus bridges are skipped rather than passed on, so one
                             // bad subkey cannot make the constructor throw. Counting before adding
                             // keeps the list within MaxNumberOfBridges.
-                            if (conferenceBridge != null && conferenceBridges.Count < MaxNumberOfBridges && conferenceBridge.AccessNumbers != null && conferenceBridge.AccessNumbers.Count > 0 && conferenceBridge.AccessNumbers.Count <= MaxNumberOfAccessNumbers)
+                            if (conferenceBridge != null && conferenceBridges.Count < maxBridges && conferenceBridge.AccessNumbers != null && conferenceBridge.AccessNumbers.Count > 0 && conferenceBridge.AccessNumbers.Count <= maxAccessNumbers)
                             {
                                 conferenceBridges.Add(conferenceBridge);
                             }

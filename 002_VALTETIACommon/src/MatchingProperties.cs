@@ -61,6 +61,8 @@ namespace VALTETIA.Common
         private UInt32 _validationTests = 0x7F;
 
         #region Constructor
+        public MatchingProperties(ILocale locale) : this(locale, false, false) { }
+
         public MatchingProperties(ILocale locale, Boolean email, Boolean passcode)
             : this(locale, email, passcode, passcode ? ConferencePasscode.PasscodeTokenForRegex(locale.CustomPasscodeTokens) : String.Empty)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using VALTETIA.Common;
+using VALTETIA.OfficeAddinCommon;
 
 namespace VALTETIA.OutlookAddinCommon
 {

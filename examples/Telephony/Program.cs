@@ -35,11 +35,12 @@ class Program
 
         Dispatcher.MakeCallAsync("tel:+442079460958");
         if (serverUrl == null)
-            Thread.Sleep(20000); // the error dialog stays up meanwhile
+            Thread.Sleep(10000); // the error dialog is up meanwhile
         else
             UseServer(serverUrl);
         using (RegistryKey key = Registry.LocalMachine.CreateSubKey(ApplicationData.OfficeAddin.Registry))
             key.DeleteValue(ApplicationData.RegistryElement.CustomConfiguration.ToString());
+        Environment.Exit(0); // also when the error dialog is still open
     }
 
     static void UseServer(string serverUrl)

@@ -146,8 +146,9 @@ namespace VALTETIA.Tests
             }
         }
 
-        const string Details = @"SOFTWARE\Avaya\Collaboration\ConferenceDetails";
-        const string Details620 = @"SOFTWARE\Galdevia\VALTETIA\Office Add-in\ConferenceDetails";
+        const string Details = @"SOFTWARE\Avaya\Collaboration";
+        const string AddIn = @"SOFTWARE\Galdevia\VALTETIA\Office Add-in";
+        const string Details620 = AddIn + @"\ConferenceDetails";
 
         [Fact]
         public void ConferenceBridgesPersistAndAreFoundByNumberAndCode()
@@ -156,9 +157,10 @@ namespace VALTETIA.Tests
             try
             {
                 new ConferenceConfiguration(new List<ConferenceBridge> {
-                    new ConferenceBridge("Team", "123456", new List<AccessNumber> { new AccessNumber("+44 20 7946 0958", "London") }, null, "999") }).PersistData();
+                    new ConferenceBridge("Team", "123456", new List<AccessNumber> { new AccessNumber("+44 20 7946 0958", "London") }, null, "999"),
+                    new ConferenceBridge("Board", "777", new List<AccessNumber> { new AccessNumber("+1 212 555 0100") }) }).PersistData();
                 ConferenceConfiguration loaded = ConferenceConfiguration.LoadFromRegistry();
-                Assert.Equal("Team", loaded.ConferenceBridges.Single().Description);
+                Assert.Equal(new[] { "Board", "Team" }, loaded.ConferenceBridges.Select(b => b.Description).OrderBy(d => d));
                 Assert.Equal("Team", loaded.GetConferenceBridge("+44 (20) 7946-0958", "123456").Description);
                 Assert.Null(loaded.GetConferenceBridge("+44 20 7946 0958", "999"));
                 Assert.True(loaded.IsHostConferenceDetails("+442079460958", "999"));
@@ -173,6 +175,8 @@ namespace VALTETIA.Tests
         public void ConferenceDetailsOf620AreMigrated()
         {
             Registry.CurrentUser.DeleteSubKeyTree(Details, false);
+            RegistryKey addin = Registry.CurrentUser.OpenSubKey(AddIn);
+            addin?.Close();
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Details620))
             {
                 key.SetValue("PassCode", "4321");
@@ -191,7 +195,7 @@ namespace VALTETIA.Tests
             }
             finally
             {
-                Registry.CurrentUser.DeleteSubKeyTree(Details620, false);
+                Registry.CurrentUser.DeleteSubKeyTree(addin == null ? AddIn : Details620, false);
                 Registry.CurrentUser.DeleteSubKeyTree(Details, false);
             }
         }

@@ -1,5 +1,5 @@
 // Stand-in for Internet Explorer's browser control API (the SHDocVw interop assembly, Windows).
-// Only the members VALTETIA.BrowserAddin uses (HWND, Document, Refresh2 and the DWebBrowserEvents2
+// Only the members VALTETIA.BrowserAddin uses (HWND, Document, Refresh2, ShowBrowserBar and the DWebBrowserEvents2
 // events its handlers are written for), written from those callers. WebBrowserClass plays one IE
 // tab: its host-side members (Navigate, SetWindowState, Quit) load a page into the in-memory
 // document of the mshtml stand-in and raise the events IE raises, in IE's order.
@@ -25,6 +25,7 @@ namespace SHDocVw
         int HWND { get; }
         object Document { get; }
         void Refresh2(ref object Level);
+        void ShowBrowserBar(ref object pvaClsid, ref object pvarShow, ref object pvarSize);
 
         event DWebBrowserEvents2_BeforeNavigate2EventHandler BeforeNavigate2;
         event DWebBrowserEvents2_DocumentCompleteEventHandler DocumentComplete;
@@ -73,6 +74,14 @@ namespace SHDocVw
             Document = new HTMLDocumentClass(HtmlDocument.Url, html);
             if (DownloadComplete != null) DownloadComplete();
             HtmlDocument.FlushChanges();
+        }
+
+        /// <summary>Host side: raised when a band asks to be shown or hidden (class id, show).</summary>
+        public event Action<string, bool> BrowserBarShown;
+
+        public void ShowBrowserBar(ref object pvaClsid, ref object pvarShow, ref object pvarSize)
+        {
+            if (BrowserBarShown != null) BrowserBarShown((string)pvaClsid, (bool)pvarShow);
         }
 
         /// <summary>Host side: the tab is brought to the front (3: visible and enabled) or sent back (0).</summary>
