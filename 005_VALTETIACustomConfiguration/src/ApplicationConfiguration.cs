@@ -34,7 +34,9 @@ namespace VALTETIA.CustomConfiguration
                 String filename = null;
                 if (configuration != null && configuration.ApplicationConfigurationKey != null)
                 {
-                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(configuration.ApplicationConfigurationKey))
+                    // Not closed: under Mono every handle of a key shares one, so closing this
+                    // one would close the one the add-in keeps open (its ConfigurationManager).
+                    RegistryKey key = Registry.LocalMachine.OpenSubKey(configuration.ApplicationConfigurationKey);
                     {
                         if (key != null)
                         {

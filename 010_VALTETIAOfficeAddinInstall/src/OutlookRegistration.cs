@@ -15,7 +15,7 @@ namespace VALTETIA.OfficeAddinInstall
         private const string UserSettingsLocationOffice14 = @"Software\Microsoft\Office\14.0\User Settings";
         private const string UserSettingsLocationOffice15 = @"Software\Microsoft\Office\15.0\User Settings";
 
-        private const string OutlookApplciationPath = @"Software\Microsoft\Office\Outlook\Addins\";
+        private const string OutlookApplciationPath = @"Software\Microsoft\Office\Outlook\Addins";
         private const string UserVstoInclusion = @"Software\Microsoft\VSTO\Security\Inclusion\5cd56eae-a758-4d13-a3dc-d5d753459152";
         /// <summary>
         /// The verb prefix (CREATE or DELETE) is the first path segment, so

@@ -66,8 +66,17 @@ namespace AieServer
             Log(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + (body.Length > 0 ? " " + body : ""));
             int status = 200;
             XElement reply;
-            lock (calls)
-                reply = Handle(ctx.Request.HttpMethod, path, ctx.Request.QueryString, body, ref status);
+            try
+            {
+                lock (calls)
+                    reply = Handle(ctx.Request.HttpMethod, path, ctx.Request.QueryString, body, ref status);
+            }
+            catch (Exception e)
+            {
+                Log("  failed: " + e);
+                status = 500;
+                reply = Failed("error_response", e.Message);
+            }
             byte[] bytes = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>" + reply);
             ctx.Response.StatusCode = status;
             ctx.Response.ContentType = "application/xml";

@@ -2,6 +2,8 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using VALTETIA.Common;
@@ -117,11 +119,11 @@ public class HelpTests : IDisposable
         Launcher.ShowHelp(dir, new App(), true);
         Launcher.ShowHelp(Path.Combine(dir, "other"), null, true);
 
-        Form[] open = new Form[Application.OpenForms.Count];
-        Application.OpenForms.CopyTo(open, 0);
-        Form help = Array.Find(open, f => f is HelpForm);
-        Assert.Single(open, f => f is HelpForm);
-        Assert.Equal(new Uri(Path.Combine(dir, "index.html")), ((WebBrowser)help.Controls.Find("browser", true)[0]).Url);
+        HelpForm help = Assert.Single(Application.OpenForms.OfType<HelpForm>());
+        // Mono's WebBrowser has no engine and gives back no Url: the page the window was opened on
+        // is the one it keeps for its Home button.
+        Uri page = (Uri)typeof(HelpForm).GetField("indexHtml", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(help);
+        Assert.Equal(new Uri(Path.Combine(dir, "index.html")), page);
         Assert.True(((ToolStrip)help.Controls[1]).Items["btAbout"].Visible);
         help.Close();
     }

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Microsoft.Office.Interop.SmartTag;
 using Microsoft.Win32;
 using VALTETIA.Common;
+using VALTETIA.CommsDispatcher;
 using VALTETIA.CustomConfiguration;
 using VALTETIA.OfficeAddinCommon;
 using VALTETIA.OfficeSmartTag;
@@ -123,14 +126,20 @@ public class SmartTagTests : IDisposable
     [Fact]
     public void InvokeCallsThroughTheDispatcher()
     {
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
         var log = new List<string>();
-        var server = new AieServer.CallServer(8090) { Log = line => { lock (log) log.Add(line); } };
+        var server = new AieServer.CallServer(port) { Log = line => { lock (log) log.Add(line); } };
         server.Start();
         try
         {
-            Configure(w => w.AddItem(new ServerConfigItem("http://127.0.0.1:8090")));
+            Configure(w => w.AddItem(new ServerConfigItem("http://127.0.0.1:" + port)));
             ISmartTagAction2 action = new SmartTagAction();
             action.SmartTagInitialize(App);
+            // The dispatcher picks its providers when first used; another test may have used it first.
+            typeof(Dispatcher).TypeInitializer.Invoke(null, null);
             Bag bag = new Bag();
             bag.Write(CallElement, "+442079460958");
             action.InvokeVerb2(1, App, null, bag, "020 7946 0958", null, 2057);

@@ -292,14 +292,14 @@ namespace mshtml
 
         public IHTMLEventObj @event { get { return current; } }
 
-        /// <summary>Records the script. There is no script engine; only a call "name.show('markup', z)" or
+        /// <summary>Records the script. There is no script engine; only a script that is a call "name.show('markup', z)" or
         /// "name.hide()" on an object an earlier script defined is carried out: the markup is shown in
         /// (or removed with) a layer element with that id at the end of the body. A call on an object no
         /// script defined is a script error, unless the script catches it.</summary>
         public object execScript(string code, string language)
         {
             Scripts.Add(code);
-            Match call = Regex.Match(code, @"(?<obj>\w+)\.(?<fn>show|hide)\((?:'(?<markup>(?:[^'\\]|\\.)*)'\s*,\s*(?<z>\d+))?\)");
+            Match call = Regex.Match(code, @"^\s*(?:try\s*\{\s*)?(?<obj>\w+)\.(?<fn>show|hide)\((?:'(?<markup>(?:[^'\\]|\\.)*)'\s*,\s*(?<z>\d+))?\)");
             if (!call.Success) return null;
             string name = call.Groups["obj"].Value;
             if (!Scripts.Take(Scripts.Count - 1).Any(s => Regex.IsMatch(s, @"\b" + name + @"\s*=")))

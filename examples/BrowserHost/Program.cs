@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Microsoft.Win32;
+using mshtml;
+using SHDocVw;
+using VALTETIA.BrowserAddin;
+using VALTETIA.Common;
+using VALTETIA.CustomConfiguration;
+
+// Plays Internet Explorer with the browser add-in installed: the installer's and the
+// administrator's registry values (install folder, custom configuration file with the call
+// server), then one IE tab (the IE stand-in of stubs/InternetExplorer) that creates the helper
+// object AddinBho, sites it, loads pages from Pages/ and prints what the helper made of them;
+// then the user hovers a number, clicks call, edits the input, the page changes itself, the
+// add-in is switched off, a page blocked, and IE quits.
+// Usage: BrowserHost.exe <serverUrl>             (the page jobs)
+//        BrowserHost.exe <serverUrl> toolbar [shotDir]  (also the toolbar in a window, see Toolbar.cs)
+static class Program
+{
+    class Pattern : IPatternMatchingRule { public string Rule { get; set; } }
+
+    static WebBrowserClass browser;
+
+    [STAThread]
+    static void Main(string[] args)
+    {
+        Install(args[0]);
+        browser = new WebBrowserClass(0x1234);
+        AddinBho bho = new AddinBho(); // IE creates the helper object and sites it
+        bho.SetSite(browser);
+
+        if (args.Length > 1 && args[1] == "toolbar")
+        {
+            ToolbarHost.Run(browser, args.Length > 2 ? args[2] : null);
+            return;
+        }
+
+        Open("http://www.example.co.uk/contact.html", "uk.html");
+
+        Console.WriteLine("== mouse over the first number, then click call ==");
+        HTMLElementClass number = Marked().First();
+        number.FireEvent("onmouseover");
+        Console.WriteLine("script run: " + browser.HtmlDocument.Scripts.Last());
+        ((HTMLElementClass)browser.HtmlDocument.getElementById("galdeviaCallButton")).FireEvent("onclick");
+        Thread.Sleep(2000); // the call goes out on a pool thread
+
+        Console.WriteLine("== the user edits the input ==");
+        HTMLInputElementClass input = (HTMLInputElementClass)browser.HtmlDocument.getElementsByTagName("input").Cast<object>().First();
+        foreach (string typed in new[] { "call me later", "0113 496 0001" })
+        {
+            input.value = typed;
+            input.FireEvent("onchange");
+            Console.WriteLine(((IHTMLElement)input).parentElement.outerHTML);
+        }
+
+        Console.WriteLine("== the page adds a paragraph itself ==");
+        browser.HtmlDocument.body.insertAdjacentHTML("beforeEnd", "<p>New branch: 0117 496 0123</p>");
+        browser.HtmlDocument.FlushChanges();
+        Console.WriteLine(browser.HtmlDocument.body.outerHTML.Split('\n').Last());
+
+        Open("http://www.example.de/impressum.html", "de.html");
+        Open("http://www.example.org/about.html", "none.html");
+        Open("http://intranet.example.com/", "<html><head></head><body><p>Reception: x4711</p></body></html>");
+
+        Console.WriteLine("== add-in switched off ==");
+        BrowserConfiguration config = ConfigurationManager.Instance.Configuration;
+        config.Enabled = false;
+        ConfigurationManager.Instance.UpdateConfiguration(config);
+        Open("http://www.example.co.uk/contact.html", "uk.html");
+        config.Enabled = true;
+        ConfigurationManager.Instance.UpdateConfiguration(config);
+
+        Console.WriteLine("== www.example.co.uk blocked ==");
+        config.Blocked += "http://www.example.co.uk/";
+        ConfigurationManager.Instance.UpdateConfiguration(config);
+        Open("http://www.example.co.uk/contact.html", "uk.html");
+        config.Blocked -= "http://www.example.co.uk/";
+        ConfigurationManager.Instance.UpdateConfiguration(config);
+
+        Console.WriteLine("== the tab goes to the back and comes to the front again ==");
+        browser.SetWindowState(0);
+        browser.SetWindowState((uint)WindowState.INTERACTIVE);
+        HelperUpdatedEventArgs active = BrowserHelperEventManager.Instance.ActiveHelper;
+        Console.WriteLine("active helper: " + active.Url + " country " + active.Iso + " (default " + active.DefaultIso + ")");
+
+        browser.Quit();
+        bho.SetSite(null);
+    }
+
+    /// <summary>What the installer, IE and the administrator leave in the registry.</summary>
+    static void Install(string serverUrl)
+    {
+        string file = Path.Combine(Path.GetTempPath(), "VALTETIA.BrowserAddin.resources");
+        ConfigurationWriter writer = new ConfigurationWriter();
+        writer.AddItem(new ServerConfigItem(serverUrl));
+        writer.AddItem(new UrlPatternRuleConfigItem(@"^https?://intranet\.", new Pattern { Rule = @"x[0-9]{4}" }));
+        writer.CreateResource(file);
+        Registry.CurrentUser.DeleteSubKeyTree(ApplicationData.BrowserAddin.UserRegistry, false); // a user new to the add-in
+        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Internet Explorer"))
+            key.SetValue("Version", "11.0.9600.19036");
+        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(ApplicationData.BrowserAddin.Registry))
+        {
+            key.SetValue(ApplicationData.RegistryElement.InstallDirectory.ToString(), AppDomain.CurrentDomain.BaseDirectory);
+            key.SetValue(ApplicationData.RegistryElement.CustomConfiguration.ToString(), file);
+        }
+    }
+
+    /// <summary>The user opens url; page is a file in Pages/ or the markup itself.</summary>
+    internal static void Open(string url, string page)
+    {
+        string html = page.StartsWith("<") ? page : File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Pages", page));
+        browser.Navigate(url, html);
+        Print(url);
+    }
+
+    internal static void Print(string title)
+    {
+        Console.WriteLine("== " + title + " ==");
+        Console.WriteLine(browser.HtmlDocument.documentElement.outerHTML);
+        foreach (string script in browser.HtmlDocument.Scripts)
+            Console.WriteLine("script run: " + (script.Length > 120 ? script.Split('\n')[0] + " ... (" + script.Length + " characters)" : script));
+    }
+
+    internal static HTMLElementClass[] Marked()
+    {
+        return browser.HtmlDocument.getElementsByTagName(Constants.MatchedElementTag).Cast<HTMLElementClass>().ToArray();
+    }
+}
