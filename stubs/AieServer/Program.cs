@@ -40,10 +40,11 @@ namespace AieServer
 
         public CallServer(int port) { listener.Prefixes.Add("http://127.0.0.1:" + port + "/"); }
 
+        /// <summary>Serves the requests one at a time on a background thread.</summary>
         public void Start()
         {
             listener.Start();
-            listener.BeginGetContext(OnRequest, null);
+            new System.Threading.Thread(() => { while (Serve()) { } }) { IsBackground = true }.Start();
         }
 
         public void Stop() { listener.Close(); }
@@ -56,11 +57,11 @@ namespace AieServer
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
 
-        void OnRequest(IAsyncResult ar)
+        bool Serve()
         {
             HttpListenerContext ctx;
-            try { ctx = listener.EndGetContext(ar); listener.BeginGetContext(OnRequest, null); }
-            catch (Exception) { return; } // stopped
+            try { ctx = listener.GetContext(); }
+            catch (Exception) { return false; } // stopped
             string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
             string path = ctx.Request.Url.AbsolutePath.TrimEnd('/');
             Log(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + (body.Length > 0 ? " " + body : ""));
@@ -68,8 +69,7 @@ namespace AieServer
             XElement reply;
             try
             {
-                lock (calls)
-                    reply = Handle(ctx.Request.HttpMethod, path, ctx.Request.QueryString, body, ref status);
+                reply = Handle(ctx.Request.HttpMethod, path, ctx.Request.QueryString, body, ref status);
             }
             catch (Exception e)
             {
@@ -83,6 +83,7 @@ namespace AieServer
             ctx.Response.ContentLength64 = bytes.Length;
             ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
             ctx.Response.Close();
+            return true;
         }
 
         XElement Handle(string method, string path, System.Collections.Specialized.NameValueCollection query, string body, ref int status)

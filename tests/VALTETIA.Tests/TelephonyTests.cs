@@ -40,7 +40,7 @@ public class TelephonyTests : IDisposable
         free.Start();
         int port = ((IPEndPoint)free.LocalEndpoint).Port;
         free.Stop();
-        new AieServer.CallServer(port) { Log = line => { lock (requests) requests.Add(line); } }.Start();
+        new AieServer.CallServer(port) { Log = line => { Console.Error.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff ") + line); lock (requests) requests.Add(line); } }.Start();
         url = "http://127.0.0.1:" + port;
     }
 
