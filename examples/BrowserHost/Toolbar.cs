@@ -11,7 +11,7 @@ using VALTETIA.Common;
 
 // Plays the IE window with the add-in's toolbar: IE creates the band AddinToolbar, sites it on
 // the tab's browser and shows it above the page (here: the page's markup as text). Then the user
-// works the toolbar one step a second: Off/On, block/unblock, the country menu and picker, the
+// works the toolbar, one step every 1.5 seconds: Off/On, block/unblock, the country menu and picker, the
 // colour dialog, About, Help and Hide. After each step it prints the add-in's HKCU values, the
 // toolbar's tooltips and the marked page, and takes a screenshot into shotDir (when given).
 static class ToolbarHost

@@ -1,15 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using Microsoft.Office.Interop.SmartTag;
 using Microsoft.Win32;
 using VALTETIA.Common;
 using VALTETIA.CommsDispatcher;
 using VALTETIA.CustomConfiguration;
+using VALTETIA.Languages.Properties;
 using VALTETIA.OfficeAddinCommon;
 using VALTETIA.OfficeSmartTag;
 using Xunit;
@@ -131,26 +134,21 @@ public class SmartTagTests : IDisposable
         int port = ((IPEndPoint)free.LocalEndpoint).Port;
         free.Stop();
         var log = new List<string>();
-        var server = new AieServer.CallServer(port) { Log = line => { lock (log) log.Add(line); } };
-        server.Start();
-        try
-        {
-            Configure(w => w.AddItem(new ServerConfigItem("http://127.0.0.1:" + port)));
-            ISmartTagAction2 action = new SmartTagAction();
-            action.SmartTagInitialize(App);
-            // The dispatcher picks its providers when first used; another test may have used it first.
-            typeof(Dispatcher).TypeInitializer.Invoke(null, null);
-            Bag bag = new Bag();
-            bag.Write(CallElement, "+442079460958");
-            action.InvokeVerb2(1, App, null, bag, "020 7946 0958", null, 2057);
-            for (int i = 0; i < 100 && log.Count == 0; i++)
-                Thread.Sleep(100);
-            lock (log)
-                Assert.Contains(log, l => l.StartsWith("POST /thirdpartycall/v1") && l.Contains("tel:+442079460958"));
-        }
-        finally
-        {
-            server.Stop();
-        }
+        new AieServer.CallServer(port) { Log = line => { lock (log) log.Add(line); } }.Start();
+        Configure(w => w.AddItem(new ServerConfigItem("http://127.0.0.1:" + port)));
+        ISmartTagAction2 action = new SmartTagAction();
+        action.SmartTagInitialize(App);
+        // The dispatcher picks its providers when first used; another test may have used it first.
+        typeof(Dispatcher).TypeInitializer.Invoke(null, null);
+        Bag bag = new Bag();
+        bag.Write(CallElement, "+442079460958");
+        action.InvokeVerb2(1, App, null, bag, "020 7946 0958", null, 2057);
+        for (int i = 0; i < 100 && log.Count == 0; i++)
+            Thread.Sleep(100);
+        lock (log)
+            Assert.Contains(log, l => l.StartsWith("POST /thirdpartycall/v1") && l.Contains("tel:+442079460958"));
+        // The dispatcher reads the reply on a pool thread; a call it could not place opens its error dialog.
+        for (int i = 0; i < 30; i++, Thread.Sleep(100))
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == Resources.errorDialogTitle);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -40,7 +41,11 @@ public class TelephonyTests : IDisposable
         free.Start();
         int port = ((IPEndPoint)free.LocalEndpoint).Port;
         free.Stop();
-        new AieServer.CallServer(port) { Log = line => { Console.Error.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff ") + line); lock (requests) requests.Add(line); } }.Start();
+        // The stand-in runs as its own process, as beside the add-ins; its stdout is the request log.
+        Process server = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(AieServer.CallServer).Assembly.Location + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true });
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
+        server.StandardOutput.ReadLine(); // listening
+        new Thread(() => { for (string line; (line = server.StandardOutput.ReadLine()) != null; ) lock (requests) requests.Add(line); }) { IsBackground = true }.Start();
         url = "http://127.0.0.1:" + port;
     }
 
