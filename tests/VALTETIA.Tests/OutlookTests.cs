@@ -339,11 +339,9 @@ public class OutlookTests : IDisposable
         using (ConferenceDetailsConfigWizard wizard = new ConferenceDetailsConfigWizard(outlook, false))
         {
             wizard.Show();
-            ((Button)wizard.Controls.Find("btNext", true)[0]).PerformClick();
+            Button next = (Button)wizard.Controls.Find("btNext", true)[0];
+            Pump(() => next.CanSelect ? next : null).PerformClick();
             ListView bridges = (ListView)wizard.Controls.Find("lvBridgeDetails", true)[0];
-            Pump(() => bridges.Items.Count > 0 ? bridges : null);
-            Console.WriteLine("DBG " + wizard.Text + " user=" + outlook.Session.CurrentUser.Address + " restricted=" + outlook.Session.GetDefaultFolder(OlDefaultFolders.olFolderCalendar).Items.Restrict(string.Format("[Start] > '{0}' And [Start] < '{1}'", DateTime.Now.AddDays(-28).ToShortDateString(), DateTime.Now.AddDays(28).ToShortDateString())).Count + " label=" + wizard.Controls.Find("labelScanStatus", true)[0].Visible);
-            foreach (AppointmentItem a in outlook.Session.GetDefaultFolder(OlDefaultFolders.olFolderCalendar).Items) { var c = OutlookConferenceItem.Create(a, false); Console.WriteLine("DBG " + a.Location + " sender=" + OutlookAddinCommon.IsSenderCurrentUser(a, outlook) + " conf=" + (c == null || c.ConferenceParty == null ? "null" : c.ConferenceParty.Contacts[0].Uri)); }
             Assert.NotNull(Pump(() => bridges.Items.Count > 0 ? bridges : null));
             ConferenceBridge bridge = (ConferenceBridge)bridges.Items.Cast<ListViewItem>().Single().Tag;
             Assert.Equal("246810", bridge.PassCode);

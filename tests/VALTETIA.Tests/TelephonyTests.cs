@@ -45,8 +45,11 @@ public class TelephonyTests : IDisposable
         Process server = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(AieServer.CallServer).Assembly.Location + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true });
         AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
         server.StandardOutput.ReadLine(); // listening
-        new Thread(() => { for (string line; (line = server.StandardOutput.ReadLine()) != null; ) lock (requests) requests.Add(line); }) { IsBackground = true }.Start();
+        new Thread(() => { for (string line; (line = server.StandardOutput.ReadLine()) != null; ) { Console.Error.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff ") + line); lock (requests) requests.Add(line); } }) { IsBackground = true }.Start();
         url = "http://127.0.0.1:" + port;
+        // Mono's client now and then sends on a kept-alive connection the server has just closed
+        // and then waits its full timeout: a fresh connection for every request avoids that.
+        ServicePointManager.FindServicePoint(new Uri(url)).MaxIdleTime = 0;
     }
 
     public TelephonyTests()
