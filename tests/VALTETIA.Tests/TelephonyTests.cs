@@ -47,9 +47,6 @@ public class TelephonyTests : IDisposable
         server.StandardOutput.ReadLine(); // listening
         new Thread(() => { for (string line; (line = server.StandardOutput.ReadLine()) != null; ) { Console.Error.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff ") + line); lock (requests) requests.Add(line); } }) { IsBackground = true }.Start();
         url = "http://127.0.0.1:" + port;
-        // Mono's client now and then sends on a kept-alive connection the server has just closed
-        // and then waits its full timeout: a fresh connection for every request avoids that.
-        ServicePointManager.FindServicePoint(new Uri(url)).MaxIdleTime = 0;
     }
 
     public TelephonyTests()
