@@ -222,7 +222,7 @@ class Program
         }
         catch (TargetInvocationException e)
         {
-            return "(" + e.InnerException.GetType().Name + ": " + e.InnerException.Message + ")" + (Environment.GetEnvironmentVariable("TRACE") != null ? e.InnerException.StackTrace : "");
+            return "(" + e.InnerException.GetType().Name + ": " + e.InnerException.Message + ")";
         }
     }
 

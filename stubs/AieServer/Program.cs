@@ -80,7 +80,6 @@ namespace AieServer
             byte[] bytes = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>" + reply);
             ctx.Response.StatusCode = status;
             ctx.Response.ContentType = "application/xml";
-            ctx.Response.KeepAlive = false;
             ctx.Response.ContentLength64 = bytes.Length;
             ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
             ctx.Response.Close();

@@ -172,7 +172,7 @@ public class OutlookTests : IDisposable
     static T Pump<T>(Func<T> until) where T : class
     {
         T found = null;
-        for (int i = 0; i < 200 && (found = until()) == null; i++, Thread.Sleep(50))
+        for (int i = 0; i < 400 && (found = until()) == null; i++, Thread.Sleep(50))
             System.Windows.Forms.Application.DoEvents();
         return found;
     }

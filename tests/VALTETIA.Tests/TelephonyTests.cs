@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -41,11 +40,7 @@ public class TelephonyTests : IDisposable
         free.Start();
         int port = ((IPEndPoint)free.LocalEndpoint).Port;
         free.Stop();
-        // The stand-in runs as its own process, as beside the add-ins; its stdout is the request log.
-        Process server = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(AieServer.CallServer).Assembly.Location + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true });
-        AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
-        server.StandardOutput.ReadLine(); // listening
-        new Thread(() => { for (string line; (line = server.StandardOutput.ReadLine()) != null; ) { Console.Error.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff ") + line); lock (requests) requests.Add(line); } }) { IsBackground = true }.Start();
+        new AieServer.CallServer(port) { Log = line => { lock (requests) requests.Add(line); } }.Start();
         url = "http://127.0.0.1:" + port;
     }
 
@@ -126,14 +121,24 @@ public class TelephonyTests : IDisposable
     [Fact]
     public void FailedCallShowsWhyInTheErrorDialog()
     {
-        Dispatcher.MakeCallAsync("tel:nobody");
-        Form dialog = ErrorDialog(100);
-        Assert.NotNull(dialog);
-        string message = (string)dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
-        dialog.Invoke((Action)dialog.Close);
-        // The server refused the call, so the dialog says the call server could not place it.
-        Assert.Equal(Resources.errorNoServer, message);
-        Assert.Single(Requests, r => r.StartsWith("POST /thirdpartycall/v1 "));
+        // The dialog runs on a pool thread; a WinForms context left installed there would later
+        // swallow that thread's network continuations.
+        WindowsFormsSynchronizationContext.AutoInstall = false;
+        try
+        {
+            Dispatcher.MakeCallAsync("tel:nobody");
+            Form dialog = ErrorDialog(100);
+            Assert.NotNull(dialog);
+            string message = (string)dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+            dialog.Invoke((Action)dialog.Close);
+            // The server refused the call, so the dialog says the call server could not place it.
+            Assert.Equal(Resources.errorNoServer, message);
+            Assert.Single(Requests, r => r.StartsWith("POST /thirdpartycall/v1 "));
+        }
+        finally
+        {
+            WindowsFormsSynchronizationContext.AutoInstall = true;
+        }
     }
 
     [Fact]
