@@ -94,9 +94,8 @@ namespace VALTETIA.Common
                     // Layout: 4-byte range starts first, ISO codes after them; a hit reads entry
                     // mid and mid+1 as [start, end).
                     long recordCount = reader.BaseStream.Length / 6; //4 byte ip meta data + 2 byte ISO code = 6 bytes
-                    // The high bound equals the count, so the last entry can read the next entry's
-                    // bytes as its end.
-                    string tempIso = IpToIso(reader, ip, 0, recordCount);
+                    // The high bound is the last entry, whose end is read from the bytes after it.
+                    string tempIso = IpToIso(reader, ip, 0, recordCount - 1);
                     reader.Close();
                     // Strips non-letters, so padding or a blank entry gives an empty string and
                     // null is returned.

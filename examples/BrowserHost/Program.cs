@@ -105,6 +105,9 @@ static class Program
             key.SetValue(ApplicationData.RegistryElement.InstallDirectory.ToString(), AppDomain.CurrentDomain.BaseDirectory);
             key.SetValue(ApplicationData.RegistryElement.CustomConfiguration.ToString(), file);
         }
+        // The toolbar starts the IP data update: it asks this machine, where nothing answers.
+        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Galdevia\VALTETIA"))
+            key.SetValue("DownloadUrl", "http://127.0.0.1:9/");
     }
 
     /// <summary>The user opens url; page is a file in Pages/ or the markup itself.</summary>

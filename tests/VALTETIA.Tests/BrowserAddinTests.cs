@@ -47,6 +47,8 @@ public class BrowserAddinFixture : IDisposable
         RegistryKey install = Registry.LocalMachine.CreateSubKey(ApplicationData.BrowserAddin.Registry);
         install.SetValue(ApplicationData.RegistryElement.InstallDirectory.ToString(), AppDomain.CurrentDomain.BaseDirectory);
         install.SetValue(ApplicationData.RegistryElement.CustomConfiguration.ToString(), file);
+        // The toolbar starts the IP data update: it asks this machine, where nothing answers.
+        Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Galdevia\VALTETIA").SetValue("DownloadUrl", "http://127.0.0.1:9/");
     }
 
     public void Dispose()
@@ -55,6 +57,7 @@ public class BrowserAddinFixture : IDisposable
         RegistryKey install = Registry.LocalMachine.OpenSubKey(ApplicationData.BrowserAddin.Registry, true);
         install.DeleteValue(ApplicationData.RegistryElement.InstallDirectory.ToString(), false);
         install.DeleteValue(ApplicationData.RegistryElement.CustomConfiguration.ToString(), false);
+        Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Galdevia\VALTETIA").DeleteValue("DownloadUrl", false);
         if (installCreated != null)
             Registry.LocalMachine.DeleteSubKeyTree(installCreated, false);
         if (ieCreated)

@@ -106,15 +106,26 @@ namespace VALTETIA.Tests
             HttpListener server = new HttpListener();
             server.Prefixes.Add("http://127.0.0.1:" + port + "/");
             server.Start();
-            server.BeginGetContext(ar =>
+            // Every request is answered: an update started earlier may ask first.
+            AsyncCallback serve = null;
+            serve = ar =>
             {
-                HttpListenerContext c = server.EndGetContext(ar);
-                c.Response.OutputStream.Write(zip.ToArray(), 0, (int)zip.Length);
-                c.Response.Close();
-            }, null);
+                try
+                {
+                    HttpListenerContext c = server.EndGetContext(ar);
+                    server.BeginGetContext(serve, null);
+                    c.Response.OutputStream.Write(zip.ToArray(), 0, (int)zip.Length);
+                    c.Response.Close();
+                }
+                catch (Exception) { }
+            };
+            server.BeginGetContext(serve, null);
 
             string folder = Path.Combine(SystemUtilities.UserApplicationDataDirectory, "VALTETIA.Common.Data.IpData.dat");
-            string[] before = Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
+            // Data left by an earlier run would answer before the download.
+            if (Directory.Exists(folder))
+                foreach (string file in Directory.GetFiles(folder))
+                    File.Delete(file);
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Galdevia\VALTETIA"))
             {
                 key.SetValue("DownloadUrl", "http://127.0.0.1:" + port + "/geo-ip/?DL=2");
@@ -141,7 +152,7 @@ namespace VALTETIA.Tests
                     key.DeleteValue("DownloadLifetime", false);
                 }
                 Thread.Sleep(500);
-                foreach (string file in Directory.GetFiles(folder).Except(before))
+                foreach (string file in Directory.GetFiles(folder))
                     File.Delete(file);
             }
         }

@@ -336,6 +336,8 @@ public class OutlookTests : IDisposable
     [Fact]
     public void ScanGroupsTheUsersConferencesByPasscode()
     {
+        // The scan's completion comes back through this thread's message loop, as in Outlook.
+        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
         using (ConferenceDetailsConfigWizard wizard = new ConferenceDetailsConfigWizard(outlook, false))
         {
             wizard.Show();
