@@ -132,7 +132,7 @@ namespace VALTETIA.CommsDispatcher
 
         /// <summary>
         /// Polls every two seconds and checks only the first outgoing call. It returns true only on
-        /// Connected. It keeps polling for as long as the status stays Dialing. Any other status or
+        /// CallConnected. It keeps polling for as long as the status stays CallInitial. Any other status or
         /// a failed lookup ends it with false.
         /// </summary>
         private bool MonitorForCallAnswer(string callId)
@@ -229,7 +229,7 @@ namespace VALTETIA.CommsDispatcher
 
         #region private methods...
         /// <summary>
-        /// A failure text is used only for a non-null Failure result with a message. Every other
+        /// A failure text is used only for a non-null Failed result with a message. Every other
         /// case, including a null response, gives "&lt;no message&gt;".
         /// </summary>
         private static string GetAieErrorMessage(thirdpartycalls_response resp)
