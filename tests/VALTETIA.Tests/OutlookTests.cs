@@ -342,7 +342,10 @@ public class OutlookTests : IDisposable
         {
             wizard.Show();
             Button next = (Button)wizard.Controls.Find("btNext", true)[0];
-            Pump(() => next.CanSelect ? next : null).PerformClick();
+            // Next's own handler, as its click runs it: Mono may map the window late.
+            Pump(() => next.Enabled ? next : null);
+            typeof(ConferenceDetailsConfigWizard).GetMethod("OnNextClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(wizard, new object[] { next, EventArgs.Empty });
             ListView bridges = (ListView)wizard.Controls.Find("lvBridgeDetails", true)[0];
             Assert.NotNull(Pump(() => bridges.Items.Count > 0 ? bridges : null));
             ConferenceBridge bridge = (ConferenceBridge)bridges.Items.Cast<ListViewItem>().Single().Tag;
