@@ -26,7 +26,7 @@ public class BrowserAddinFixture : IDisposable
     const string IeKey = @"SOFTWARE\Microsoft\Internet Explorer";
     readonly string file = Path.GetTempFileName();
     readonly bool ieCreated = Registry.LocalMachine.OpenSubKey(IeKey) == null;
-    readonly string installCreated = BrowserAddinTests.Missing(Registry.LocalMachine, ApplicationData.BrowserAddin.Registry);
+    readonly string installCreated = TestRegistry.Missing(Registry.LocalMachine, ApplicationData.BrowserAddin.Registry);
     public readonly System.Collections.Generic.List<string> Requests = new System.Collections.Generic.List<string>();
 
     public BrowserAddinFixture()
@@ -262,9 +262,9 @@ public class BrowserAddinTests : IClassFixture<BrowserAddinFixture>, IDisposable
     {
         const string bhoKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer\Browser Helper Objects\{18AC984C-D2A5-4185-ACC9-AECE38F2C983}";
         const string toolbar = "{72188C15-44B0-4DDF-9ADF-0F6AF46FFD28}";
-        string createdBhoKey = Missing(Registry.LocalMachine, bhoKey);
-        string createdToolbarKey = Missing(Registry.LocalMachine, @"SOFTWARE\Microsoft\Internet Explorer\Toolbar");
-        string createdClassKey = Missing(Registry.ClassesRoot, @"CLSID\" + toolbar);
+        string createdBhoKey = TestRegistry.Missing(Registry.LocalMachine, bhoKey);
+        string createdToolbarKey = TestRegistry.Missing(Registry.LocalMachine, @"SOFTWARE\Microsoft\Internet Explorer\Toolbar");
+        string createdClassKey = TestRegistry.Missing(Registry.ClassesRoot, @"CLSID\" + toolbar);
         AddinBho.Register(typeof(AddinBho));
         AddinToolbar.Register(typeof(AddinToolbar));
         Assert.Equal(1, Registry.LocalMachine.OpenSubKey(bhoKey).GetValue("NoExplorer"));
@@ -281,15 +281,6 @@ public class BrowserAddinTests : IClassFixture<BrowserAddinFixture>, IDisposable
             Registry.ClassesRoot.DeleteSubKeyTree(createdClassKey, false);
     }
 
-    /// <summary>The outermost key of path that does not exist yet: deleting it removes what the test creates.</summary>
-    internal static string Missing(RegistryKey root, string path)
-    {
-        string[] parts = path.Split('\\');
-        for (int i = 1; i <= parts.Length; i++)
-            if (root.OpenSubKey(string.Join("\\", parts, 0, i)) == null)
-                return string.Join("\\", parts, 0, i);
-        return null;
-    }
 
     [Fact]
     public void BlockedAndIsoConfigurationsGoByHostAndPersist()

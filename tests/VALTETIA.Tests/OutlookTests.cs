@@ -32,7 +32,7 @@ public class OutlookTests : IDisposable
     static readonly VALTETIA.OutlookAddin.ThisAddIn addIn;
     static readonly CustomUI customUI;
     static readonly string serverFile = System.IO.Path.GetTempFileName();
-    readonly string createdConferenceKey = Missing(Registry.CurrentUser, ConferenceKey);
+    readonly string createdConferenceKey = TestRegistry.Missing(Registry.CurrentUser, ConferenceKey);
     readonly object previousConfiguration;
 
     class RibbonControl : IRibbonControl
@@ -106,15 +106,6 @@ public class OutlookTests : IDisposable
             Registry.CurrentUser.DeleteSubKeyTree(createdConferenceKey, false);
     }
 
-    static string Missing(RegistryKey root, string path)
-    {
-        string[] parts = path.Split('\\');
-        for (int i = 1; i <= parts.Length; i++)
-            using (RegistryKey key = root.OpenSubKey(string.Join("\\", parts, 0, i)))
-                if (key == null)
-                    return string.Join("\\", parts, 0, i);
-        return null;
-    }
 
     static string Id(string key)
     {

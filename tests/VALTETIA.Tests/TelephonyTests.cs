@@ -25,8 +25,8 @@ public class TelephonyTests : IDisposable
     static readonly string url;
     static bool dispatcherStarted;
     readonly string file = Path.GetTempFileName();
-    readonly string createdAppKey = Missing(Registry.LocalMachine, AppKey);
-    readonly string createdConferenceKey = Missing(Registry.CurrentUser, ConferenceKey);
+    readonly string createdAppKey = TestRegistry.Missing(Registry.LocalMachine, AppKey);
+    readonly string createdConferenceKey = TestRegistry.Missing(Registry.CurrentUser, ConferenceKey);
 
     class TestApp : IApplicationConfiguration
     {
@@ -66,16 +66,6 @@ public class TelephonyTests : IDisposable
         File.Delete(file);
     }
 
-    /// <summary>The outermost key of path that does not exist yet: deleting it removes what the test creates.</summary>
-    static string Missing(RegistryKey root, string path)
-    {
-        string[] parts = path.Split('\\');
-        for (int i = 1; i <= parts.Length; i++)
-            using (RegistryKey key = root.OpenSubKey(string.Join("\\", parts, 0, i)))
-                if (key == null)
-                    return string.Join("\\", parts, 0, i);
-        return null;
-    }
 
     /// <summary>As an administrator sets it: the server's address, and the dialer settings if any.</summary>
     void Configure(ConferenceDialerConfigItem dialer)

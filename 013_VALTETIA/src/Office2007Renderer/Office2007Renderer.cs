@@ -66,7 +66,7 @@ namespace VALTETIA.Office2007Renderer
             Color light = item.Pressed || isChecked ? PressedLight : HotLight;
             Color dark = item.Pressed || isChecked ? PressedDark : HotDark;
 
-            using (GraphicsPath path = CreateRoundedPath(bounds, CornerRadius))
+            using (GraphicsPath path = UserControls.GradiantPanel.RoundedRectangle(bounds, CornerRadius))
             using (new UseAntiAlias(g))
             {
                 using (new UseClipping(g, path))
@@ -79,18 +79,6 @@ namespace VALTETIA.Office2007Renderer
                     g.DrawPath(pen, path);
                 }
             }
-        }
-
-        private static GraphicsPath CreateRoundedPath(Rectangle r, int radius)
-        {
-            int d = 2 * radius;
-            GraphicsPath path = new GraphicsPath();
-            path.AddArc(r.X, r.Y, d, d, 180, 90);
-            path.AddArc(r.Right - d, r.Y, d, d, 270, 90);
-            path.AddArc(r.Right - d, r.Bottom - d, d, d, 0, 90);
-            path.AddArc(r.X, r.Bottom - d, d, d, 90, 90);
-            path.CloseFigure();
-            return path;
         }
     }
 }
