@@ -23,7 +23,8 @@ namespace VALTETIA.CommandLine
     /// <summary>
     /// Fills the target's [CommandLineSwitch] properties from a raw command line whose first
     /// token is the program path. A bare switch sets a bool to true; /name:value or
-    /// /name:"a value" sets a string. Unknown switches are ignored.
+    /// /name:"a value" sets a string. Unknown switches are ignored; a bool switch
+    /// whose value is neither true nor false fails the parse.
     /// </summary>
     public class CommandLineParser
     {
@@ -51,7 +52,12 @@ namespace VALTETIA.CommandLine
                     {
                         if (property.PropertyType == typeof(bool))
                         {
-                            property.SetValue(target, !match.Groups["value"].Success || bool.Parse(match.Groups["value"].Value), null);
+                            bool value = true;
+                            if (match.Groups["value"].Success && !bool.TryParse(match.Groups["value"].Value, out value))
+                            {
+                                return false;
+                            }
+                            property.SetValue(target, value, null);
                         }
                         else
                         {

@@ -48,7 +48,8 @@ namespace VALTETIA.Common
             String webCollaborationUrl = (string)key.GetValue(ConferenceBridgeRegistryElement.WebCollaborationUrl.ToString(), String.Empty);
             String hostWebCollaborationUrl = (string)key.GetValue(ConferenceBridgeRegistryElement.HostWebCollaborationUrl.ToString(), String.Empty);
             List<AccessNumber> accessNumbers = new List<AccessNumber>();
-            foreach (String subKeyName in key.GetSubKeyNames())
+            // Sorted as Windows' registry enumerates them; Mono's file registry gives directory order.
+            foreach (String subKeyName in key.GetSubKeyNames().OrderBy(name => name, StringComparer.OrdinalIgnoreCase))
             {
                 if (Regex.IsMatch(subKeyName, AccessNumberKeyMatch))
                 {
@@ -83,7 +84,8 @@ namespace VALTETIA.Common
             key.SetValue(ConferenceBridgeRegistryElement.HostWebCollaborationUrl.ToString(), HostWebCollaborationUrl);
 
             // remove existing access numbers, this implementation dumps any odd names or existing access numbers
-            foreach (String subKeyName in key.GetSubKeyNames())
+            // Sorted as Windows' registry enumerates them; Mono's file registry gives directory order.
+            foreach (String subKeyName in key.GetSubKeyNames().OrderBy(name => name, StringComparer.OrdinalIgnoreCase))
             {
                 if (Regex.IsMatch(subKeyName, AccessNumberKeyMatch))
                 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using System.Reflection;
@@ -165,8 +166,9 @@ namespace VALTETIA.Common
             }
             else
             {
-                // Bridges come back in the order the registry enumerates their subkeys.
-                foreach (string subKeyName in key.GetSubKeyNames())
+                // Bridges come back in the order of their subkey names, sorted as Windows' registry
+                // enumerates them (Mono's file registry gives directory order).
+                foreach (string subKeyName in key.GetSubKeyNames().OrderBy(name => name, StringComparer.OrdinalIgnoreCase))
                 {
                     if (Regex.IsMatch(subKeyName, BridgeKeyMatch))
                     {

@@ -183,6 +183,24 @@ namespace VALTETIA.Tests
         }
 
         [Fact]
+        public void SavedBridgesComeBackInTheirOrder()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(Details, false);
+            try
+            {
+                new ConferenceConfiguration(Enumerable.Range(0, 5).Select(b => new ConferenceBridge("Bridge " + b, "123",
+                    Enumerable.Range(0, 4).Select(n => new AccessNumber("+44 20 7946 00" + b + n)).ToList())).ToList()).PersistData();
+                ConferenceConfiguration loaded = ConferenceConfiguration.LoadFromRegistry();
+                Assert.Equal(new[] { "Bridge 0", "Bridge 1", "Bridge 2", "Bridge 3", "Bridge 4" }, loaded.ConferenceBridges.Select(b => b.Description));
+                Assert.Equal(new[] { "+44 20 7946 0040", "+44 20 7946 0041", "+44 20 7946 0042", "+44 20 7946 0043" }, loaded.ConferenceBridges[4].AccessNumbers.Select(n => n.Number));
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(Details, false);
+            }
+        }
+
+        [Fact]
         public void ConferenceDetailsOf620AreMigrated()
         {
             Registry.CurrentUser.DeleteSubKeyTree(Details, false);

@@ -57,5 +57,11 @@ namespace VALTETIA.Tests
             Assert.Equal(appName, switches.AppName);
             Assert.Equal(noLocalisation, switches.NoLocalisation);
         }
+
+        [Fact]
+        public void ABoolSwitchWithAnotherValueFailsTheParse()
+        {
+            Assert.False(new CommandLineParser("x.exe /NoLocalisation:maybe", new Switches()).Parse());
+        }
     }
 }
