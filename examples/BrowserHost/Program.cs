@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using Microsoft.Win32;
 using mshtml;
@@ -11,29 +13,42 @@ using VALTETIA.CustomConfiguration;
 
 // Plays Internet Explorer with the browser add-in installed: the installer's and the
 // administrator's registry values (install folder, custom configuration file with the call
-// server), then one IE tab (the IE stand-in of stubs/InternetExplorer) that creates the helper
-// object AddinBho, sites it, loads pages from Pages/ and prints what the helper made of them;
+// server) and the add-in's COM registration (as regasm /codebase), then one IE tab (the IE
+// stand-in of stubs/InternetExplorer) that creates the helper object whose CLSID it finds under
+// Browser Helper Objects, sites it, loads pages from Pages/ and prints what the helper made of them;
 // then the user hovers a number, clicks call, edits the input, the page changes itself, the
 // add-in is switched off, a page blocked, and IE quits.
 // Usage: BrowserHost.exe <serverUrl>             (the page jobs)
 //        BrowserHost.exe <serverUrl> toolbar [shotDir]  (also the toolbar in a window, see Toolbar.cs)
+//        BrowserHost.exe <serverUrl> unregister  (regasm /unregister: removes the add-in's keys)
 static class Program
 {
     class Pattern : IPatternMatchingRule { public string Rule { get; set; } }
 
+    const string BhoKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer\Browser Helper Objects\";
+    const string ToolbarKey = @"SOFTWARE\Microsoft\Internet Explorer\Toolbar";
+    const string BandCategory = @"\Implemented Categories\{00021494-0000-0000-C000-000000000046}";
+    static readonly Assembly addin = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VALTETIA.BrowserAddin.dll"));
     static WebBrowserClass browser;
 
     [STAThread]
     static void Main(string[] args)
     {
+        if (args.Length > 1 && args[1] == "unregister")
+        {
+            Console.WriteLine("== regasm /unregister VALTETIA.BrowserAddin.dll ==");
+            PrintKeys(Regasm(typeof(ComUnregisterFunctionAttribute)));
+            return;
+        }
         Install(args[0]);
         browser = new WebBrowserClass(0x1234);
-        AddinBho bho = new AddinBho(); // IE creates the helper object and sites it
+        // IE creates the helper object it finds under Browser Helper Objects and sites it
+        IObjectWithSite bho = (IObjectWithSite)Create(Registry.LocalMachine.OpenSubKey(BhoKey).GetSubKeyNames().Single());
         bho.SetSite(browser);
 
         if (args.Length > 1 && args[1] == "toolbar")
         {
-            ToolbarHost.Run(browser, args.Length > 2 ? args[2] : null);
+            ToolbarHost.Run(browser, (AddinToolbar)Create(Registry.LocalMachine.OpenSubKey(ToolbarKey).GetValueNames().Single()), args.Length > 2 ? args[2] : null);
             return;
         }
 
@@ -55,10 +70,13 @@ static class Program
             Console.WriteLine(((IHTMLElement)input).parentElement.outerHTML);
         }
 
-        Console.WriteLine("== the page adds a paragraph itself ==");
+        Console.WriteLine("== the page adds a paragraph, rewrites another, then a number inside its mark ==");
         browser.HtmlDocument.body.insertAdjacentHTML("beforeEnd", "<p>New branch: 0117 496 0123</p>");
-        browser.HtmlDocument.FlushChanges();
-        Console.WriteLine(browser.HtmlDocument.body.outerHTML.Split('\n').Last());
+        PrintChange();
+        browser.HtmlDocument.getElementsByTagName("p").Cast<IHTMLElement>().First().innerText = "Now call Leeds on 0113 496 0444";
+        PrintChange();
+        ((IHTMLDOMTextNode)((IHTMLDOMNode)Marked().Last()).firstChild).data = "0117 496 0999";
+        PrintChange();
 
         Open("http://www.example.de/impressum.html", "de.html");
         Open("http://www.example.org/about.html", "none.html");
@@ -108,6 +126,35 @@ static class Program
         // The toolbar starts the IP data update: it asks this machine, where nothing answers.
         using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Galdevia\VALTETIA"))
             key.SetValue("DownloadUrl", "http://127.0.0.1:9/");
+        Console.WriteLine("== regasm /codebase VALTETIA.BrowserAddin.dll ==");
+        PrintKeys(Regasm(typeof(ComRegisterFunctionAttribute)));
+    }
+
+    /// <summary>regasm: calls the registration (or unregistration) methods of the add-in's COM-visible
+    /// classes with their type (the assembly keeps COM's default: visible); returns those classes.</summary>
+    static Type[] Regasm(Type function)
+    {
+        Type[] classes = addin.GetExportedTypes().Where(t => t.IsClass && !t.IsAbstract && ((ComVisibleAttribute)Attribute.GetCustomAttribute(t, typeof(ComVisibleAttribute)) ?? new ComVisibleAttribute(true)).Value).ToArray();
+        foreach (Type t in classes)
+            foreach (MethodInfo method in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(m => m.IsDefined(function, false)))
+                method.Invoke(null, new object[] { t });
+        return classes;
+    }
+
+    /// <summary>Prints the keys the classes have where IE looks for add-ins, or that none is left.</summary>
+    static void PrintKeys(Type[] classes)
+    {
+        string[] keys = classes.Select(t => t.GUID.ToString("B").ToUpper()).SelectMany(clsid => new[] {
+            Registry.LocalMachine.OpenSubKey(BhoKey + clsid) != null ? @"HKLM\" + BhoKey + clsid + " NoExplorer=" + Registry.LocalMachine.OpenSubKey(BhoKey + clsid).GetValue("NoExplorer") : null,
+            Registry.LocalMachine.CreateSubKey(ToolbarKey).GetValue(clsid) != null ? @"HKLM\" + ToolbarKey + " " + clsid + "=" + Registry.LocalMachine.CreateSubKey(ToolbarKey).GetValue(clsid) : null,
+            Registry.ClassesRoot.OpenSubKey(@"CLSID\" + clsid + BandCategory) != null ? @"HKCR\CLSID\" + clsid + BandCategory : null }).Where(k => k != null).ToArray();
+        Console.WriteLine(keys.Length > 0 ? string.Join(Environment.NewLine, keys) : "keys gone: no Browser Helper Objects key, Toolbar value or band category left");
+    }
+
+    /// <summary>IE creates the object of a CLSID it read: the class of the registered assembly with that GUID.</summary>
+    static object Create(string clsid)
+    {
+        return Activator.CreateInstance(addin.GetExportedTypes().Single(t => t.GUID == new Guid(clsid)));
     }
 
     /// <summary>The user opens url; page is a file in Pages/ or the markup itself.</summary>
@@ -124,6 +171,13 @@ static class Program
         Console.WriteLine(browser.HtmlDocument.documentElement.outerHTML);
         foreach (string script in browser.HtmlDocument.Scripts)
             Console.WriteLine("script run: " + (script.Length > 120 ? script.Split('\n')[0] + " ... (" + script.Length + " characters)" : script));
+    }
+
+    /// <summary>IE's message loop after the page's script: the change sinks hear of it.</summary>
+    static void PrintChange()
+    {
+        browser.HtmlDocument.FlushChanges();
+        Console.WriteLine("marked: " + string.Join(", ", Marked().Select(m => m.innerText + " -> " + m.getAttribute(Constants.CallElementAttr, 0))));
     }
 
     internal static HTMLElementClass[] Marked()

@@ -9,7 +9,7 @@ using SHDocVw;
 using VALTETIA.BrowserAddin;
 using VALTETIA.Common;
 
-// Plays the IE window with the add-in's toolbar: IE creates the band AddinToolbar, sites it on
+// Plays the IE window with the add-in's toolbar: IE has created the band (Program.cs), sites it on
 // the tab's browser and shows it above the page (here: the page's markup as text). Then the user
 // works the toolbar, one step every 1.5 seconds: Off/On, block/unblock, the country menu and picker, the
 // colour dialog, About, Help and Hide. After each step it prints the add-in's HKCU values, the
@@ -22,12 +22,13 @@ static class ToolbarHost
     static WebBrowserClass browser;
     static string shotDir;
 
-    public static void Run(WebBrowserClass tab, string screenshots)
+    public static void Run(WebBrowserClass tab, AddinToolbar band, string screenshots)
     {
         browser = tab;
+        toolbar = band;
         shotDir = screenshots;
         window = new Form { Text = "Internet Explorer (stand-in)", ClientSize = new Size(760, 560) };
-        toolbar = new AddinToolbar { Dock = DockStyle.Top };
+        toolbar.Dock = DockStyle.Top;
         pageView = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, WordWrap = false };
         window.Controls.Add(pageView);
         window.Controls.Add(toolbar);

@@ -168,6 +168,17 @@ public class BrowserAddinTests : IClassFixture<BrowserAddinFixture>, IDisposable
     }
 
     [Fact]
+    public void SecondChangeOfThePageIsMarkedToo()
+    {
+        browser.Navigate(Url, "<html><head></head><body><p>020 7946 0018</p><p>Closed</p></body></html>");
+        Document.body.insertAdjacentHTML("beforeEnd", "<p>New: 0117 496 0123</p>");
+        Document.FlushChanges();
+        Document.getElementsByTagName("p").Cast<IHTMLElement>().ElementAt(1).innerText = "Now call Leeds on 0113 496 0444";
+        Document.FlushChanges();
+        Assert.Equal(new[] { "+442079460018", "+441134960444", "+441174960123" }, Marked());
+    }
+
+    [Fact]
     public void PageCountryIsTheOverrideElseDomainElseHostAddressElseDesktop()
     {
         browser.Navigate("http://www.example.de/", "<html><head></head><body><p>030 12345678</p></body></html>");

@@ -419,11 +419,13 @@ namespace mshtml
             dirty.Clear();
         }
 
-        /// <summary>Host side: tells each change sink whose range holds changes.</summary>
+        /// <summary>Host side: tells each change sink whose range holds changes; what is still dirty after
+        /// a notification (the sinks' own edits) comes in a further one, as in IE, for at most 5 rounds.</summary>
         public void FlushChanges()
         {
-            foreach (KeyValuePair<IHTMLChangeSink, List<HTMLElementClass>> sink in sinks.Values.ToList())
-                if (sink.Value.Count > 0) sink.Key.Notify();
+            for (int round = 0; round < 5 && sinks.Values.Any(s => s.Value.Count > 0); round++)
+                foreach (KeyValuePair<IHTMLChangeSink, List<HTMLElementClass>> sink in sinks.Values.ToList())
+                    if (sink.Value.Count > 0) sink.Key.Notify();
         }
 
         /// <summary>Host side: every script the page was asked to run.</summary>
