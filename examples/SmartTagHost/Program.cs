@@ -1,7 +1,7 @@
 // Plays Office's smart-tag engine (Word) for VALTETIA.OfficeSmartTag: creates the recogniser and
 // the action, hands a paragraph to Recognize2 with the host's own site and property bags, then
 // asks the action for the verbs and captions of each tag and invokes the call verb on one.
-// Usage: SmartTagHost.exe <AIE server url> [paragraph]
+// Usage: SmartTagHost.exe <AIE server url> [paragraph] [document language LCID, default 2057 en-GB]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,13 +34,13 @@ class Site : ISmartTagRecognizerSite2
 class Program
 {
     const string App = "Word.Application";
-    const int EnGb = 2057;
 
     static void Main(string[] args)
     {
         string serverUrl = args.Length > 0 ? args[0] : "http://127.0.0.1:8085";
         string text = args.Length > 1 ? args[1] :
             "Ring Alice on 020 7946 0958 or +44 161 496 0123, the New York office on +1 212 555 0147, or mail alice@example.com.";
+        int lcid = args.Length > 2 ? int.Parse(args[2]) : 2057;
 
         // The administrator's part: a custom configuration naming the call server, pointed at by
         // the Office add-in's CustomConfiguration registry value.
@@ -61,8 +61,9 @@ class Program
         Console.WriteLine("Recogniser " + recogniser.ProgId + ", action " + action.ProgId);
 
         Site site = new Site();
-        ((ISmartTagRecognizer2)recogniser).Recognize2(text, IF_TYPE.IF_TYPE_PARA, EnGb, site, App, null);
+        ((ISmartTagRecognizer2)recogniser).Recognize2(text, IF_TYPE.IF_TYPE_PARA, lcid, site, App, null);
         Console.WriteLine("Text: " + text);
+        Console.WriteLine("Document language (LCID): " + lcid);
         Console.WriteLine(site.Tags.Count + " tag(s) committed");
 
         foreach (Tag tag in site.Tags)
@@ -74,7 +75,7 @@ class Program
             {
                 int verb = action.get_VerbID(tag.Name, i);
                 Console.WriteLine("    verb {0} {1}: '{2}'", verb, action.get_VerbNameFromID(verb),
-                    ((ISmartTagAction2)action).get_VerbCaptionFromID2(verb, App, EnGb, tag.Bag, tagText, null, null));
+                    ((ISmartTagAction2)action).get_VerbCaptionFromID2(verb, App, lcid, tag.Bag, tagText, null, null));
             }
         }
 
@@ -82,7 +83,7 @@ class Program
         {
             Tag first = site.Tags[0];
             Console.WriteLine("Invoking verb 1 on '" + text.Substring(first.Start - 1, first.Length) + "'");
-            ((ISmartTagAction2)action).InvokeVerb2(1, App, null, first.Bag, text.Substring(first.Start - 1, first.Length), null, EnGb);
+            ((ISmartTagAction2)action).InvokeVerb2(1, App, null, first.Bag, text.Substring(first.Start - 1, first.Length), null, lcid);
             // The dispatcher dials on a pool thread; give it time before the host goes away.
             Thread.Sleep(5000);
         }

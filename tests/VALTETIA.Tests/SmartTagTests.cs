@@ -70,12 +70,12 @@ public class SmartTagTests : IDisposable
         ForgetCachedRules();
     }
 
-    static List<Tuple<string, int, int, Bag>> Recognise(string text)
+    static List<Tuple<string, int, int, Bag>> Recognise(string text, int lcid = 2057)
     {
         ISmartTagRecognizer2 recogniser = new SmartTagRecognizer();
         recogniser.SmartTagInitialize(App);
         Site site = new Site();
-        recogniser.Recognize2(text, IF_TYPE.IF_TYPE_PARA, 2057, site, App, null);
+        recogniser.Recognize2(text, IF_TYPE.IF_TYPE_PARA, lcid, site, App, null);
         return site.Tags;
     }
 
@@ -95,6 +95,13 @@ public class SmartTagTests : IDisposable
         var tag = Assert.Single(Recognise("New York: +1 212 555 0147"));
         Assert.Equal(11, tag.Item2);
         Assert.Equal("+12125550147", tag.Item4.get_Read(CallElement));
+    }
+
+    [Fact]
+    public void RecogniseNumberForDocumentLanguage()
+    {
+        var tag = Assert.Single(Recognise("Appelez le 01 42 68 53 00", 1036));
+        Assert.Equal("+33142685300", tag.Item4.get_Read(CallElement));
     }
 
     [Fact]
