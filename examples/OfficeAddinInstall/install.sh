@@ -1,9 +1,9 @@
 #!/usr/bin/env bash
 # Plays the Office Add-in's Windows Installer package: creates the product key, lays out the
 # install folder (the custom action's assemblies, the help zips, the log configuration, the
-# Outlook add-in's .vsto manifest) and runs the custom action OfficeAddinInstaller with the package's CustomActionData
-# switches under the InstallUtil stand-in (stubs/InstallUtil: Mono's installutil.exe passes no
-# switches).
+# Outlook add-in's assemblies and .vsto manifest) and runs the custom action OfficeAddinInstaller
+# with the package's CustomActionData switches under the InstallUtil stand-in (stubs/InstallUtil:
+# Mono's installutil.exe passes no switches).
 # Usage: install.sh install|uninstall [ui level, default 5] [description key, "" for none] [folder]
 # Run from a built tree (dotnet build VALTETIA.sln), under Xvfb when the ui level is 3 or more.
 set -e
@@ -17,6 +17,7 @@ if [ "$action" = install ]; then
   echo 'Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Galdevia\VALTETIA\v6.3.0\Office Add-in").Close();' | csharp
   mkdir -p "$targ/Help" "$targ/Logs"
   cp "$root"/010_VALTETIAOfficeAddinInstall/bin/Debug/net48/*.dll "$root"/010_VALTETIAOfficeAddinInstall/bin/Debug/net48/*.exe "$targ/"
+  cp "$root"/015_VALTETIAOutlookAddin/bin/Debug/net48/*.dll "$root"/016_VALTETIAOutlookAddinProxy/bin/Debug/net48/VALTETIA.OutlookAddinProxy.dll "$targ/"
   cp "$root"/006_VALTETIAHelpLauncher/bin/Debug/net48/Help/*.zip "$targ/Help/"
   cp "$root"/008_VALTETIALogging/bin/Debug/net48/Logs/log4net.config "$targ/Logs/"
   cp "$root"/015_VALTETIAOutlookAddin/VALTETIA.OutlookAddin.vsto "$targ/"

@@ -28,6 +28,7 @@ using Application = Microsoft.Office.Interop.Outlook.Application;
 //   press <ribbonId> <item> <control> [n]   presses a button, or entry n of a dynamic menu
 //   menu <item>                         right-clicks the item, clicks the add-in's first entry
 //   lookup <name>                       name -> numbers: automation object and smart-tag verb
+//   smarttag <name>                     the mail editor's PersonName smart tag: verbs, first call
 //   reminders show|snooze|dismiss|join|complete|dismissall
 //   wizard                              first start of a user: the conference details wizard
 class Program
@@ -75,8 +76,9 @@ class Program
             case "press": Ribbon(args[1], Open(args[2]), args[3], args.Length > 4 ? int.Parse(args[4]) : 0); break;
             case "menu": ContextMenu(store[args[1]]); break;
             case "lookup": Lookup(args[1]); break;
+            case "smarttag": SmartTag(args[1]); break;
         }
-        Thread.Sleep(5000); // calls are dispatched in the background (passcodes follow as tones)
+        Thread.Sleep(14000); // calls are dispatched in the background: polls, a pause, then a passcode's tones
         addIn.OnShutdown();
         return 0;
     }
@@ -254,9 +256,11 @@ class Program
         RibbonControl pressedControl = new RibbonControl { Id = press, Context = inspector };
         if (pressed.Attribute("getContent") != null)
         {
-            XElement button = XElement.Parse((string)Call(pressed.Attribute("getContent").Value, pressedControl)).Elements().Where(e => e.Attribute("onAction") != null).ElementAt(entry - 1);
-            Console.WriteLine("menu entry: " + button.Attribute("label").Value + " tag=" + button.Attribute("tag").Value);
-            Call(button.Attribute("onAction").Value, new RibbonControl { Id = button.Attribute("id").Value, Context = inspector, Tag = button.Attribute("tag").Value });
+            Thread.Sleep(1000); // the user opens the menu a moment after the window
+            XElement button = XElement.Parse((string)Call(pressed.Attribute("getContent").Value, pressedControl)).Elements().Where(e => e.Attribute("onAction") != null).ElementAtOrDefault(entry - 1);
+            Console.WriteLine(button == null ? "no enabled menu entry " + entry : "menu entry: " + button.Attribute("label").Value + " tag=" + button.Attribute("tag").Value);
+            if (button != null)
+                Call(button.Attribute("onAction").Value, new RibbonControl { Id = button.Attribute("id").Value, Context = inspector, Tag = button.Attribute("tag").Value });
         }
         else
         {
@@ -299,6 +303,26 @@ class Program
         int verb = action.get_VerbID(action.get_SmartTagName(2), 1);
         action.InvokeVerb2(verb, "Microsoft Office Outlook", null, null, name, string.Empty, 2057);
         Console.WriteLine("smart tag verb {0}: {1}", verb, action.get_VerbCaptionFromID2(verb, "Microsoft Office Outlook", 2057, null, name, string.Empty, null));
+    }
+
+    // Outlook's mail editor: Office's PersonName smart tag on a name in the text; the verbs it
+    // shows (those with a caption), then the user picks the first call.
+    static void SmartTag(string name)
+    {
+        const string app = "Microsoft Office Outlook", tag = "urn:schemas-microsoft-com:office:smarttags#PersonName";
+        SmartTagAction action = (SmartTagAction)Activator.CreateInstance(typeof(SmartTagAction));
+        action.SmartTagInitialize(app);
+        int call = 0;
+        for (int i = 1; i <= action.get_VerbCount(tag); i++)
+        {
+            int verb = action.get_VerbID(tag, i);
+            string caption = action.get_VerbCaptionFromID2(verb, app, 2057, null, name, null, null);
+            if (caption.Length == 0) continue;
+            Console.WriteLine("verb {0} {1}: {2}", verb, action.get_VerbNameFromID(verb), caption);
+            if (call == 0) call = verb;
+        }
+        Console.WriteLine(call == 0 ? "no call verb for " + name : "invoke verb " + call);
+        if (call != 0) action.InvokeVerb2(call, app, null, null, name, null, 2057);
     }
 
     // ---- windows: run in a message loop, driven step by step by a timer ----
@@ -361,7 +385,7 @@ class Program
             StartOutlook();
         });
         if (job == "reminders") Reminders(action); else Wizard();
-        Step(() => { Thread.Sleep(5000); addIn.OnShutdown(); System.Windows.Forms.Application.Exit(); });
+        Step(() => { Thread.Sleep(14000); addIn.OnShutdown(); System.Windows.Forms.Application.Exit(); });
         System.Windows.Forms.Application.ThreadException += (s, e) => { Console.WriteLine("failed: " + e.Exception); System.Windows.Forms.Application.Exit(); };
         timer.Start();
         System.Windows.Forms.Application.Run();
