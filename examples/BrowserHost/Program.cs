@@ -144,10 +144,15 @@ static class Program
     /// <summary>Prints the keys the classes have where IE looks for add-ins, or that none is left.</summary>
     static void PrintKeys(Type[] classes)
     {
-        string[] keys = classes.Select(t => t.GUID.ToString("B").ToUpper()).SelectMany(clsid => new[] {
-            Registry.LocalMachine.OpenSubKey(BhoKey + clsid) != null ? @"HKLM\" + BhoKey + clsid + " NoExplorer=" + Registry.LocalMachine.OpenSubKey(BhoKey + clsid).GetValue("NoExplorer") : null,
-            Registry.LocalMachine.CreateSubKey(ToolbarKey).GetValue(clsid) != null ? @"HKLM\" + ToolbarKey + " " + clsid + "=" + Registry.LocalMachine.CreateSubKey(ToolbarKey).GetValue(clsid) : null,
-            Registry.ClassesRoot.OpenSubKey(@"CLSID\" + clsid + BandCategory) != null ? @"HKCR\CLSID\" + clsid + BandCategory : null }).Where(k => k != null).ToArray();
+        string[] keys = classes.Select(t => t.GUID.ToString("B").ToUpper()).SelectMany(clsid =>
+        {
+            RegistryKey bho = Registry.LocalMachine.OpenSubKey(BhoKey + clsid);
+            object band = Registry.LocalMachine.OpenSubKey(ToolbarKey)?.GetValue(clsid);
+            return new[] {
+                bho != null ? @"HKLM\" + BhoKey + clsid + " NoExplorer=" + bho.GetValue("NoExplorer") : null,
+                band != null ? @"HKLM\" + ToolbarKey + " " + clsid + "=" + band : null,
+                Registry.ClassesRoot.OpenSubKey(@"CLSID\" + clsid + BandCategory) != null ? @"HKCR\CLSID\" + clsid + BandCategory : null };
+        }).Where(k => k != null).ToArray();
         Console.WriteLine(keys.Length > 0 ? string.Join(Environment.NewLine, keys) : "keys gone: no Browser Helper Objects key, Toolbar value or band category left");
     }
 

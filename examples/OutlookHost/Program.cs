@@ -27,7 +27,7 @@ using Application = Microsoft.Office.Interop.Outlook.Application;
 //   ribbon <ribbonId> <item>            opens the item, prints the ribbon's callbacks' answers
 //   press <ribbonId> <item> <control> [n]   presses a button, or entry n of a dynamic menu
 //   menu <item>                         right-clicks the item, clicks the add-in's first entry
-//   lookup <name>                       name -> numbers: automation object and smart-tag verb
+//   lookup <name>                       name -> numbers: automation object, then as smarttag
 //   smarttag <name>                     the mail editor's PersonName smart tag: verbs, first call
 //   reminders show|snooze|dismiss|join|complete|dismissall
 //   wizard                              first start of a user: the conference details wizard
@@ -298,20 +298,17 @@ class Program
         object progId = "VALTETIA.OutlookAddin";
         CalledParty party = ((IAddInUtilities)outlook.COMAddIns.Item(ref progId).Object).GetCalledPartyData(name);
         Console.WriteLine("automation: " + (party == null ? "not found" : party.DisplayName + " -> " + string.Join(", ", party.Contacts.Select(c => c.ToString()))));
-        SmartTagAction action = new SmartTagAction();
-        action.SmartTagInitialize("Microsoft Office Outlook");
-        int verb = action.get_VerbID(action.get_SmartTagName(2), 1);
-        action.InvokeVerb2(verb, "Microsoft Office Outlook", null, null, name, string.Empty, 2057);
-        Console.WriteLine("smart tag verb {0}: {1}", verb, action.get_VerbCaptionFromID2(verb, "Microsoft Office Outlook", 2057, null, name, string.Empty, null));
+        SmartTag(name);
     }
 
     // Outlook's mail editor: Office's PersonName smart tag on a name in the text; the verbs it
     // shows (those with a caption), then the user picks the first call.
     static void SmartTag(string name)
     {
-        const string app = "Microsoft Office Outlook", tag = "urn:schemas-microsoft-com:office:smarttags#PersonName";
-        SmartTagAction action = (SmartTagAction)Activator.CreateInstance(typeof(SmartTagAction));
+        const string app = "Microsoft Office Outlook";
+        SmartTagAction action = new SmartTagAction();
         action.SmartTagInitialize(app);
+        string tag = action.get_SmartTagName(2);
         int call = 0;
         for (int i = 1; i <= action.get_VerbCount(tag); i++)
         {
