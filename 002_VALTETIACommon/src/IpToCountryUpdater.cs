@@ -180,6 +180,8 @@ namespace VALTETIA.Common
                         }
                     }
                 });
+                // a background thread, so that it does not keep the application from exiting
+                updateThread.IsBackground = true;
 
                 // start the update thread
                 try
@@ -221,6 +223,8 @@ namespace VALTETIA.Common
                 // make sure the download directory has been created.
                 if (!Directory.Exists(downloadFolder)) Directory.CreateDirectory(downloadFolder);
                 
+                try
+                {
                 // download the file that contains the raw data
                 using (WebClient client = new WebClient())
                 {
@@ -289,9 +293,12 @@ namespace VALTETIA.Common
                     logger.Error("Unexpected number of files found in the downloaded zip:" + directory.Count);
                 }
             }
-
-                // download and unzip both went well, so clean our temporary folder and whatever's left.
+                }
+                finally
+                {
+                // whether or not download and unzip went well, clean our temporary folder and whatever's left.
                 if (Directory.Exists(downloadFolder)) Directory.Delete(downloadFolder, true);
+                }
         }
             catch (Exception ex)
             {

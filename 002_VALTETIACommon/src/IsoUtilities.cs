@@ -15,7 +15,7 @@ namespace VALTETIA.Common
             {
                 // CurrentRegion follows the user's regional settings; the code is lower-cased
                 // before the table lookup.
-                return RegionInfo.CurrentRegion.TwoLetterISORegionName.ToLower(); 
+                return RegionInfo.CurrentRegion.TwoLetterISORegionName.ToLowerInvariant(); 
             }
         }
 
@@ -62,9 +62,9 @@ namespace VALTETIA.Common
             // sorted in ordinal byte order.
             br.BaseStream.Seek(mid * 2, SeekOrigin.Begin);
             string tmpIso = new string(br.ReadChars(2));
-            // The comparison is culture-sensitive, so it must agree with the table's sort order
-            // and with the lower-case keys.
-            int result = iso.CompareTo(tmpIso);
+            // The comparison is ordinal, so it agrees with the table's sort order whatever the
+            // culture; the keys are lower-case.
+            int result = String.CompareOrdinal(iso, tmpIso);
             if (result == 0)
             {
                 // The matching code sits at the same slot index in the second half of the file.
@@ -94,8 +94,9 @@ namespace VALTETIA.Common
                     // Layout: 4-byte range starts first, ISO codes after them; a hit reads entry
                     // mid and mid+1 as [start, end).
                     long recordCount = reader.BaseStream.Length / 6; //4 byte ip meta data + 2 byte ISO code = 6 bytes
-                    // The high bound is the last entry, whose end is read from the bytes after it.
-                    string tempIso = IpToIso(reader, ip, 0, recordCount - 1);
+                    // The high bound is the last entry but one: the last entry only ends the range
+                    // before it, and has no entry after it to end its own.
+                    string tempIso = IpToIso(reader, ip, 0, recordCount - 2);
                     reader.Close();
                     // Strips non-letters, so padding or a blank entry gives an empty string and
                     // null is returned.
@@ -145,11 +146,11 @@ namespace VALTETIA.Common
         private static bool StringToIp(string ipAddr, out uint ip)
         {
             bool result = false;
-            // IPv6 text does not split into four parts and returns false; each part must parse or
-            // Convert throws.
+            // IPv6 text, an IPv4-mapped address included, holds a ':' and returns false; each part
+            // must parse or Convert throws.
             string[] ipTokens = ipAddr.Split('.');
             ip = 0;
-            if (ipTokens.Length == 4)
+            if (ipTokens.Length == 4 && ipAddr.IndexOf(':') < 0)
             {
                 ip = 
                     ((uint)16777216) * Convert.ToUInt32(ipTokens[0]) +

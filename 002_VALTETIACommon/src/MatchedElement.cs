@@ -563,7 +563,9 @@ namespace VALTETIA.Common
                 "\nMatch length =" + match.Length + 
                 "\nIndex =" + this.Index +
                 "\nLength =" + this.Length +
-                "\nValid = " +this.ValidElement(true).ToString() +   "\n" +
+                // Only a validated element holds a call element; validating again would overwrite
+                // it and the span.
+                "\nValid = " + (this.CallElement != null).ToString() +   "\n" +
 
                 (Email ? ("Email =" + EmailResult) : ("Head =" + HeadResult + 
                 "\nHead Length  =" + HeadResult.Length + 

@@ -18,7 +18,7 @@ namespace VALTETIA.Common
             public static extern int IEIsProtectedModeProcess(ref bool pbResult);
 
             [DllImport(dllLocation, EntryPoint = "IEGetWriteableFolderPath")]
-            public static extern UInt32 IEGetWriteableFolderPath(ref Guid clsidFolderID, ref string lppwstrPath);
+            public static extern UInt32 IEGetWriteableFolderPath(ref Guid clsidFolderID, [MarshalAs(UnmanagedType.LPWStr)] ref string lppwstrPath);
 
             [DllImport("shell32.dll")]
             public static extern int SHGetKnownFolderPath(

@@ -40,7 +40,8 @@ namespace VALTETIA.Common
         {
             String normalised = url;
 
-            if (!String.IsNullOrEmpty(url) && !url.IsUrl())
+            // Only text without a scheme of its own ("www." found by FindUrl) gets http.
+            if (!String.IsNullOrEmpty(url) && !url.IsUrl() && !Regex.IsMatch(url, @"^[\w-]+://?"))
             {
                 normalised = Uri.UriSchemeHttp + Uri.SchemeDelimiter + url;
             }

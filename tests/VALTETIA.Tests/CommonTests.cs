@@ -72,6 +72,10 @@ namespace VALTETIA.Tests
             Assert.Equal(new[] { "ann@example.co.uk=ann@example.co.uk,123456#", "020 7946 0958=+442079460958,123456#" },
                 Find(new Locale("44"), "Mail ann@example.co.uk or call 020 7946 0958, passcode 123 456#", true, true));
             Assert.Equal("pp123456#", ConferencePasscode.NormalisePasscode("123 456"));
+            // Printing an element leaves its passcode and its span (narrowed past the '(') as found.
+            MatchedElement found = MatchedElement.FindElements("call (0207 946 0958, passcode 123 456#", new MatchingProperties(new Locale("44"), false, true)).Single();
+            Assert.Contains("Valid = True", found.ToString());
+            Assert.Equal(new object[] { 6, 13, "+442079460958,123456#" }, new object[] { found.Index, found.Length, found.CallElement });
         }
 
         [Fact]
@@ -90,6 +94,15 @@ namespace VALTETIA.Tests
             Assert.Equal(250, CountryNames.Instance.Countries.Count);
             Assert.Equal("gb", IsoUtilities.IpToIso(IPAddress.Parse("212.58.244.1")));
             Assert.Null(IsoUtilities.IpToIso(IPAddress.Parse("217.8.0.1")));
+            Assert.Null(IsoUtilities.IpToIso(IPAddress.Parse("::ffff:212.58.244.1"))); // IPv6, as a dual-mode socket gives
+        }
+
+        [Fact]
+        public void WritableFolderPathComesBackWhole()
+        {
+            // stubs/ieframe answers the local application data folder; the call is made on major version 6 or more.
+            Assert.Equal(Environment.OSVersion.Version.Major >= 6 ? Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) : "",
+                SystemUtilities.GetWritableFolderPath(SystemUtilities.FolderIDLocalAppDataLow));
         }
 
         [Fact]
