@@ -15,9 +15,11 @@ namespace VALTETIA.OfficeAddinCommon
 		{
 			// OpenSubKey returns null when the key is absent, so a missing add-in key makes the
 			// next line throw instead of returning the default.
-			RegistryKey key = Registry.LocalMachine.OpenSubKey(ApplicationData.OfficeAddin.Registry);
-			// The default is returned only when the key exists but the named value does not.
-			return key.GetValue(elm.ToString(), def);
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(ApplicationData.OfficeAddin.Registry))
+			{
+				// The default is returned only when the key exists but the named value does not.
+				return key.GetValue(elm.ToString(), def);
+			}
 		}
 
 		/// <summary>
@@ -29,8 +31,10 @@ namespace VALTETIA.OfficeAddinCommon
 		{
 			// Opened writable under HKEY_LOCAL_MACHINE, which usually needs administrative rights;
 			// a missing key yields null here.
-			RegistryKey key = Registry.LocalMachine.OpenSubKey(ApplicationData.OfficeAddin.Registry, true);
-			key.SetValue(elm.ToString(), val);
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(ApplicationData.OfficeAddin.Registry, true))
+			{
+				key.SetValue(elm.ToString(), val);
+			}
 		}
 	}
 }

@@ -79,6 +79,8 @@ namespace VALTETIA.OfficeAddinInstall
             // The description is read before registering, so a missing "description" parameter
             // aborts the install before anything is registered.
             OutlookRegistration.Register(VALTETIA.Languages.Properties.Resources.trademark, GetOutlookAddinProperty("description"), Context.Parameters["manifest"]);
+            // From here on a rollback must undo the registrations.
+            stateSaver["registered"] = true;
 
             try
             {
@@ -104,6 +106,13 @@ namespace VALTETIA.OfficeAddinInstall
                 // Every error is swallowed so that rollback itself never fails, including a failed
                 // help uninstall.
                 base.Rollback(savedState);
+
+                if (savedState != null && savedState.Contains("registered"))
+                {
+                    OutlookRegistration.Unregister();
+                    SmartTagRegistration.Unregister(SmartTagRegistration.SmartTagType.Action, typeof(SmartTagAction));
+                    SmartTagRegistration.Unregister(SmartTagRegistration.SmartTagType.Recognizer, typeof(SmartTagRecognizer));
+                }
 
                 HelpInstall.Uninstall(Context.Parameters["targ"]);
             }

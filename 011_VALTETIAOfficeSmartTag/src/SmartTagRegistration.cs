@@ -231,36 +231,45 @@ namespace VALTETIA.OfficeSmartTag
             using (RegistryKey smartTagRegistryKey = Registry.ClassesRoot)
             {
                 // Check whether the ProgId key exists
-                if (smartTagRegistryKey != null && smartTagRegistryKey.OpenSubKey(smartTagProgId, true) != null)
+                using (RegistryKey progIdKey = (smartTagRegistryKey != null) ? smartTagRegistryKey.OpenSubKey(smartTagProgId, true) : null)
                 {
-                    smartTagRegistryKey.DeleteSubKeyTree(smartTagProgId);
+                    if (progIdKey != null)
+                    {
+                        smartTagRegistryKey.DeleteSubKeyTree(smartTagProgId);
+                    }
                 }
             }
 
             using (RegistryKey clsidRegistryKey = Registry.ClassesRoot.OpenSubKey(RootCLSIidKey, true))
             {
                 // Check whether the CLSID key exists
-                if (clsidRegistryKey != null && clsidRegistryKey.OpenSubKey(guid, true) != null)
+                using (RegistryKey guidKey = (clsidRegistryKey != null) ? clsidRegistryKey.OpenSubKey(guid, true) : null)
                 {
-                    clsidRegistryKey.DeleteSubKeyTree(guid);
+                    if (guidKey != null)
+                    {
+                        clsidRegistryKey.DeleteSubKeyTree(guid);
+                    }
                 }
             }
 
             using (RegistryKey sftwareCLSIdRegistryKey = Registry.LocalMachine.OpenSubKey(SoftwareCLSIdKey, true))
             {
                 // Check whether the CLSID key exists
-                if (sftwareCLSIdRegistryKey != null && sftwareCLSIdRegistryKey.OpenSubKey(guid, true) != null)
+                using (RegistryKey guidKey = (sftwareCLSIdRegistryKey != null) ? sftwareCLSIdRegistryKey.OpenSubKey(guid, true) : null)
                 {
-                    sftwareCLSIdRegistryKey.DeleteSubKeyTree(guid);
+                    if (guidKey != null)
+                    {
+                        sftwareCLSIdRegistryKey.DeleteSubKeyTree(guid);
+                    }
                 }
             }
 
             // Remove any per user registrations.
             foreach (string u in Registry.Users.GetSubKeyNames())
             {
-                // Each loaded user hive is checked for a subkey named by the guid directly below
-                // the hive root; missing keys are ignored.
-                Registry.Users.DeleteSubKey(u + BackSlash + guid, false);
+                // Each loaded user hive is checked for the class under its Software\Classes\CLSID
+                // key; missing keys are ignored.
+                Registry.Users.DeleteSubKeyTree(u + BackSlash + SoftwareCLSIdBackSlashKey + guid, false);
             }
         }
     }

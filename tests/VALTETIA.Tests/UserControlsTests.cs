@@ -13,6 +13,7 @@ public class UserControlsTests : IDisposable
     private readonly List<string> names = new List<string> { "vtproc13" };
     private Process running;
     private string listed;
+    private Form shown;
 
     public UserControlsTests()
     {
@@ -25,8 +26,8 @@ public class UserControlsTests : IDisposable
         File.Delete(program);
     }
 
-    // Presses a button of the open dialog through the form itself, from a timer that ticks inside
-    // ShowDialog's modal loop; beforeClick runs first.
+    // Presses a button of the open dialog through the form itself (with no button, closes it as
+    // its close box does), from a timer that ticks inside ShowDialog's modal loop; beforeClick runs first.
     private void PressWhenShown(string button, Action beforeClick)
     {
         Timer timer = new Timer { Interval = 300 };
@@ -37,9 +38,11 @@ public class UserControlsTests : IDisposable
                 if (form is RunningProcessForm && form.Visible)
                 {
                     timer.Stop();
+                    shown = form;
                     listed = form.Controls.Find("tbProcesses", true)[0].Text;
                     beforeClick();
-                    ((Button)form.Controls.Find(button, true)[0]).PerformClick();
+                    if (button == null) form.Close();
+                    else ((Button)form.Controls.Find(button, true)[0]).PerformClick();
                     return;
                 }
             }
@@ -61,6 +64,19 @@ public class UserControlsTests : IDisposable
         PressWhenShown("btCancel", () => { });
         Assert.True(RunningProcessForm.ProcessesRunning(names));
         Assert.Contains("vtproc13.exe", listed);
+    }
+
+    [Fact]
+    public void CloseBoxWhileRunningReturnsTrueAndEndsTheDialog()
+    {
+        running = Process.Start(program, "60");
+        PressWhenShown(null, () => { });
+        Assert.True(RunningProcessForm.ProcessesRunning(names));
+        Assert.Contains("vtproc13.exe", listed);
+        Assert.True(shown.IsDisposed);
+        var checkTimer = (System.Timers.Timer)typeof(RunningProcessForm).GetField("mProcessCheckTimer",
+            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(shown);
+        Assert.False(checkTimer.Enabled);
     }
 
     [Fact]

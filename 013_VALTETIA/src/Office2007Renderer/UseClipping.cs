@@ -21,6 +21,7 @@ namespace VALTETIA.Office2007Renderer
             Region tempRegion = oldRegion.Clone();
             tempRegion.Intersect(path);
             graphics.Clip = tempRegion;
+            tempRegion.Dispose();
         }
 
         public UseClipping(Graphics g, Region region)
@@ -30,11 +31,13 @@ namespace VALTETIA.Office2007Renderer
             Region tempRegion = oldRegion.Clone();
             tempRegion.Intersect(region);
             graphics.Clip = tempRegion;
+            tempRegion.Dispose();
         }
 
         public void Dispose()
         {
             graphics.Clip = oldRegion;
+            oldRegion.Dispose();
         }
     }
 }

@@ -38,6 +38,8 @@ namespace VALTETIA.UserControls
             this.mProcessCheckTimer = new System.Timers.Timer();
             this.mProcessCheckTimer.Interval = PROCESS_INTERVAL;
             this.mProcessCheckTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.ProcessCheckTimerElapsed);
+            // Closing by the window's close box ends the checks as Retry and Cancel do.
+            this.FormClosed += (sender, e) => this.mProcessCheckTimer.Stop();
             this.mProcessCheckTimer.Start();
 
             this.btRetry.Text = global::VALTETIA.Languages.Properties.Resources.btnRetry;
@@ -296,8 +298,10 @@ namespace VALTETIA.UserControls
                 List<string> currentProcs = RunningProcessForm.GetRunningProcesses(processNames);
                 if (currentProcs != null && currentProcs.Count > 0)
                 {
-                    RunningProcessForm processForm = new RunningProcessForm(processNames);
-                    result = processForm.ShowDialog();
+                    using (RunningProcessForm processForm = new RunningProcessForm(processNames))
+                    {
+                        result = processForm.ShowDialog();
+                    }
                 }
                 else
                 {
