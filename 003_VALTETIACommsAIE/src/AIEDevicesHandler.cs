@@ -1,5 +1,6 @@
 namespace VALTETIA.CommsAIE {
     using VALTETIA.Common;
+    using System.Security;
     using System.Text;
 
     public class AIEDevicesHandler : AIEHandlerMain {
@@ -29,10 +30,9 @@ namespace VALTETIA.CommsAIE {
 
         public void SetCallForward(string szNumber) {
             StringBuilder buf = new StringBuilder();
-            // The number is inserted verbatim, with no XML escaping, so it must already be valid
-            // element text.
+            // The number is escaped for XML, so the server reads it as given.
             buf.Append("<call_fwd_request><forwardToNumber>");
-            buf.Append(szNumber);
+            buf.Append(SecurityElement.Escape(szNumber));
             buf.Append("</forwardToNumber></call_fwd_request>");
             // string.Empty makes the POST go out as application/xml. The reply is ignored.
             NetworkUtil.SendHttpPost(HostAddress, CALL_FORWARD_URL, buf.ToString(), string.Empty);
@@ -54,7 +54,7 @@ namespace VALTETIA.CommsAIE {
         public void MakePrimary(string szDeviceID, string szDeviceType) {
             StringBuilder buf = new StringBuilder();
             buf.Append("<make_primary_request><contactID>");
-            buf.Append(szDeviceID);
+            buf.Append(SecurityElement.Escape(szDeviceID));
             buf.Append("</contactID><deviceType>");
             buf.Append(szDeviceType);
             buf.Append("</deviceType></make_primary_request>");

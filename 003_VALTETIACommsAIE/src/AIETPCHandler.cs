@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Security;
 using System.Text;
 using System.Xml.Serialization;
 
@@ -34,14 +35,14 @@ namespace VALTETIA.CommsAIE
             return ResponseFromXML(new thirdpartycalls_response(), MakeCallXML(szCallingParty, szCalledParty));
         }
         /// <summary>
-        /// The party values are inserted into the XML exactly as given. The callType sent with each
-        /// party comes from its "ace:" prefix.
+        /// The party values are escaped for XML, so the server reads them as given. The callType
+        /// sent with each party comes from its "ace:" prefix.
         /// </summary>
         public string MakeCallXML(string szCalledParty)
         {
             StringBuilder requestXML = new StringBuilder();
             requestXML.Append("<thirdpartycalls_request><calledParty>");
-            requestXML.Append(szCalledParty);
+            requestXML.Append(SecurityElement.Escape(szCalledParty));
             requestXML.Append("</calledParty><callType>");
             requestXML.Append(CalleeTypeFromCalleeNumber(szCalledParty));
             requestXML.Append("</callType></thirdpartycalls_request>");
@@ -55,11 +56,11 @@ namespace VALTETIA.CommsAIE
         {
             StringBuilder requestXML = new StringBuilder();
             requestXML.Append("<thirdpartycalls_request><callingParty>");
-            requestXML.Append(szCallingParty);
+            requestXML.Append(SecurityElement.Escape(szCallingParty));
             requestXML.Append("</callingParty><callType>");
             requestXML.Append(CalleeTypeFromCalleeNumber(szCallingParty));
             requestXML.Append("</callType><calledParty>");
-            requestXML.Append(szCalledParty);
+            requestXML.Append(SecurityElement.Escape(szCalledParty));
             requestXML.Append("</calledParty><callType>");
             requestXML.Append(CalleeTypeFromCalleeNumber(szCalledParty));
             requestXML.Append("</callType></thirdpartycalls_request>");
@@ -83,9 +84,9 @@ namespace VALTETIA.CommsAIE
         {
             StringBuilder requestXML = new StringBuilder();
             requestXML.Append("<dtmf_request><callingParty>");
-            requestXML.Append(szCallingParty);
+            requestXML.Append(SecurityElement.Escape(szCallingParty));
             requestXML.Append("</callingParty><dtmf>");
-            requestXML.Append(szDTMF);
+            requestXML.Append(SecurityElement.Escape(szDTMF));
             requestXML.Append("</dtmf></dtmf_request>");
             // Tones are sent with a PUT to the call's own resource, e.g. "/thirdpartycall/v1/42".
             return NetworkUtil.SendHttpPut(HostAddress, TPC_URL + "/" + szCallId, requestXML.ToString());
@@ -94,7 +95,7 @@ namespace VALTETIA.CommsAIE
         {
             StringBuilder requestXML = new StringBuilder();
             requestXML.Append("<dtmf_request><dtmf>");
-            requestXML.Append(szDTMF);
+            requestXML.Append(SecurityElement.Escape(szDTMF));
             requestXML.Append("</dtmf></dtmf_request>");
             return NetworkUtil.SendHttpPut(HostAddress, TPC_URL + "/" + szCallId, requestXML.ToString());
         }

@@ -97,14 +97,17 @@ namespace VALTETIA.CommsAIE {
             {
                 if (wex.Response != null)
                 {
-                    result.httpStatusCode = ((HttpWebResponse)wex.Response).StatusCode;
-
-                    // A 304 is the normal no-change outcome, so it leaves response null and logs
-                    // nothing.
-                    if (result.httpStatusCode != HttpStatusCode.NotModified)
+                    using (wex.Response)
                     {
-                        result.response = wex.Message;
-                        logger.Warn("Long Poll GET to '" + szURL + "' failed with web exception '" + wex.Message + "'");
+                        result.httpStatusCode = ((HttpWebResponse)wex.Response).StatusCode;
+
+                        // A 304 is the normal no-change outcome, so it leaves response null and logs
+                        // nothing.
+                        if (result.httpStatusCode != HttpStatusCode.NotModified)
+                        {
+                            result.response = wex.Message;
+                            logger.Warn("Long Poll GET to '" + szURL + "' failed with web exception '" + wex.Message + "'");
+                        }
                     }
                 }
                 else

@@ -244,18 +244,24 @@ namespace VALTETIA.CustomConfiguration
 
         private void LoadResource(ResourceReader resource)
         {
-            IDictionaryEnumerator iterator = resource.GetEnumerator();
-
-            while (iterator.MoveNext())
+            try
             {
-                // Every resource entry must be a ConfigurationItemContainer; any other value
-                // leaves container null and the next line throws NullReferenceException.
-                ConfigurationItemContainer container = iterator.Value as ConfigurationItemContainer;
-                // A later entry with the same key replaces an earlier one.
-                configuration[container.ContainerKey] = container;
+                IDictionaryEnumerator iterator = resource.GetEnumerator();
+
+                while (iterator.MoveNext())
+                {
+                    // Every resource entry must be a ConfigurationItemContainer; any other value
+                    // leaves container null and the next line throws NullReferenceException.
+                    ConfigurationItemContainer container = iterator.Value as ConfigurationItemContainer;
+                    // A later entry with the same key replaces an earlier one.
+                    configuration[container.ContainerKey] = container;
+                }
             }
-            // Close is skipped if the loop throws, leaving the reader open.
-            resource.Close();
+            finally
+            {
+                // Closed even if the loop throws, so the file is not left open.
+                resource.Close();
+            }
         }
 
         /// <summary>

@@ -95,17 +95,22 @@ namespace VALTETIA.CustomConfiguration
             // whole write.
             ConfigurationLock.PerformLockedAction(configFileUpdateLocksID, delegate()
             {
-                ResourceWriter resource = new ResourceWriter(filename);
-
-                foreach (DictionaryEntry enumerator in configuration)
+                // The file is closed by its own using block, as the writer's Close would generate
+                // again after a failed Generate and leave the file open.
+                using (FileStream stream = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.None))
                 {
-                    resource.AddResource(enumerator.Key as String, enumerator.Value);
-                }
+                    ResourceWriter resource = new ResourceWriter(stream);
 
-                // Generate writes the resource table; entries added before it are kept only in
-                // memory.
-                resource.Generate();
-                resource.Close();
+                    foreach (DictionaryEntry enumerator in configuration)
+                    {
+                        resource.AddResource(enumerator.Key as String, enumerator.Value);
+                    }
+
+                    // Generate writes the resource table; entries added before it are kept only in
+                    // memory.
+                    resource.Generate();
+                    resource.Close();
+                }
             });
 
           

@@ -68,9 +68,11 @@ namespace VALTETIA.CustomConfiguration
                 case CrmAdapterType.Sfdc:
                     CrmConfigItem = new SfdcConfigItem();
                     break;
+                case CrmAdapterType.CUSTOMTYPE:
+                    CrmConfigItem = new CustomConfigItem();
+                    break;
 
-                // Only Dynamics4_0 and Sfdc are rebuilt on load; any other adapter, CUSTOMTYPE
-                // included, can be written out but throws here on read.
+                // Every adapter the enum defines is rebuilt on load; any other value throws here.
                 default:
                     throw new ArgumentException("unexpected CRM type");
             }

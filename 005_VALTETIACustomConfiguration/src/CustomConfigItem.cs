@@ -4,8 +4,8 @@ using Galdevia.VALTETIA.CrmIntegration.Types;
 namespace VALTETIA.CustomConfiguration
 {
     /// <summary>
-    /// CRM item for CUSTOMTYPE; it has no fields. CrmIntegrationConfigItem can write it, but it
-    /// throws on reload because its switch does not list this type.
+    /// CRM item for CUSTOMTYPE; it has no fields. CrmIntegrationConfigItem writes it and rebuilds
+    /// it on reload.
     /// </summary>
     public class CustomConfigItem : BaseCrmConfigItem
     {

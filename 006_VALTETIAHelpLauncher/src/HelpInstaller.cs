@@ -56,23 +56,28 @@ namespace VALTETIA.HelpLauncher
             {
                 // Decompress the archive in the target folder
                 ZipStorer zs = ZipStorer.Open(description, FileAccess.Read);
-                List<ZipStorer.ZipFileEntry> dir = zs.ReadCentralDir();
-
-                // Each archive is extracted into a folder named after it, e.g. Help\de\sfdc.zip
-                // goes to Help\de\sfdc.
-                string helpFolder = Path.Combine(helpPath, Path.GetFileNameWithoutExtension(description));
-
-                foreach (ZipStorer.ZipFileEntry entry in dir)
+                try
                 {
-                    // Only the file name of each entry is kept, so subfolders inside the archive
-                    // are flattened and entries sharing a name land on the same target file.
-                    string filename = Path.Combine(helpFolder, Path.GetFileName(entry.FilenameInZip));
-                    zs.ExtractFile(entry, filename);
-                }
+                    List<ZipStorer.ZipFileEntry> dir = zs.ReadCentralDir();
 
-                // Not reached if an extraction throws, so the archive stays open and the exception
-                // reaches the caller.
-                zs.Close();
+                    // Each archive is extracted into a folder named after it, e.g. Help\de\sfdc.zip
+                    // goes to Help\de\sfdc.
+                    string helpFolder = Path.Combine(helpPath, Path.GetFileNameWithoutExtension(description));
+
+                    foreach (ZipStorer.ZipFileEntry entry in dir)
+                    {
+                        // Only the file name of each entry is kept, so subfolders inside the archive
+                        // are flattened and entries sharing a name land on the same target file.
+                        string filename = Path.Combine(helpFolder, Path.GetFileName(entry.FilenameInZip));
+                        zs.ExtractFile(entry, filename);
+                    }
+                }
+                finally
+                {
+                    // Also closed when an extraction throws; the exception still reaches the
+                    // caller.
+                    zs.Close();
+                }
             }
         }
 

@@ -67,9 +67,10 @@ namespace VALTETIA.HelpLauncher
             // Appends index.html to the trimmed folder, e.g. "C:\App\Help\default " becomes
             // "C:\App\Help\default\index.html".
             path = Path.Combine(path.Trim(), "index.html");
-            // Collapses doubled backslashes before building an absolute file Uri; a relative path
-            // makes the Uri constructor throw.
-            return new Uri(path.Replace(@"\\", @"\"), UriKind.Absolute);
+            // Collapses doubled backslashes after the first two characters, so a network share's
+            // leading "\\" is kept, before building an absolute file Uri; a relative path makes
+            // the Uri constructor throw.
+            return new Uri(path.Substring(0, 2) + path.Substring(2).Replace(@"\\", @"\"), UriKind.Absolute);
         }
 
         /// <summary>

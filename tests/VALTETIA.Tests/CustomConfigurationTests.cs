@@ -109,6 +109,8 @@ namespace VALTETIA.Tests
             SfdcConfigItem sfdc = (SfdcConfigItem)RoundTrip(new CrmIntegrationConfigItem(new SfdcConfigItem("i", "s", "r", "l")))
                 .GetItem<CrmIntegrationConfigItem>().CrmConfigItem;
             Assert.Equal("i s r l", string.Join(" ", sfdc.ClientId, sfdc.ClientSecret, sfdc.RedirectUrl, sfdc.LoginUrl));
+            Assert.IsType<CustomConfigItem>(RoundTrip(new CrmIntegrationConfigItem(new CustomConfigItem()))
+                .GetItem<CrmIntegrationConfigItem>().CrmConfigItem);
 
             ConfigurationReader twoServers = RoundTrip(new ServerConfigItem("a"), new ServerConfigItem("b"));
             Assert.Null(twoServers.GetItem<ServerConfigItem>());
@@ -135,9 +137,6 @@ namespace VALTETIA.Tests
             Assert.Equal("ClientSecret", Assert.Throws<ArgumentException>(() => new SfdcConfigItem("i", "", "r", "l")).Message);
             Assert.Equal("OrganisationName", Assert.Throws<ArgumentException>(() => new Dynamics4ConfigItem("u", null)).Message);
             Assert.Throws<ArgumentNullException>(() => new ConferenceDialerConfigItem("", null, ""));
-            // A CUSTOMTYPE adapter is written but cannot be read back.
-            Assert.Equal("unexpected CRM type", Assert.Throws<System.Reflection.TargetInvocationException>(
-                () => RoundTrip(new CrmIntegrationConfigItem(new CustomConfigItem()))).InnerException.Message);
         }
 
         [Fact]

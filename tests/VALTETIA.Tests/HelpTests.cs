@@ -127,4 +127,15 @@ public class HelpTests : IDisposable
         Assert.True(((ToolStrip)help.Controls[1]).Items["btAbout"].Visible);
         help.Close();
     }
+
+    [Fact]
+    public void HelpOnANetworkShareOpens()
+    {
+        Launcher.ShowHelp(@"\\server\share\Help\default", new App(), true);
+
+        HelpForm help = Assert.Single(Application.OpenForms.OfType<HelpForm>());
+        Uri page = (Uri)typeof(HelpForm).GetField("indexHtml", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(help);
+        help.Close();
+        Assert.Equal("file://server/share/Help/default/index.html", page.AbsoluteUri);
+    }
 }

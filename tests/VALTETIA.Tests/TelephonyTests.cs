@@ -192,6 +192,10 @@ public class TelephonyTests : IDisposable
         Assert.Equal(TPC_ResultType.Success, tpc.EndCall(placed.callID).result);
         Assert.Contains(tpc.Calls.outgoingCalls, c => c.call.id == placed.callID && c.call.ended && c.call.callStatusEnum == TPC_StatusType.CallTerminated);
         Assert.Equal(TPC_ResultType.Failed, tpc.MakeCall("ace:nobody").result);
+        // A party named with an ampersand reaches the server as given.
+        placed = tpc.MakeCall("Smith & Jones +442079460102");
+        Assert.Equal(TPC_ResultType.Success, placed.result);
+        Assert.Equal("Smith & Jones +442079460102", tpc.GetCallInfo(placed.callID).outgoingCalls[0].call.calledParty);
     }
 
     [Fact]
