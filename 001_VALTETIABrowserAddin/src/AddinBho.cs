@@ -112,18 +112,20 @@ namespace VALTETIA.BrowserAddin
 
         #region IObjectWithSite implementation
         /// <summary>
-        /// Retrieves pointer to ICustomQueryInterface implementation of the current WebBrowser element
-        /// as an IUnknow implementation.
+        /// Retrieves the current WebBrowser element as the interface the caller asks for; throws
+        /// the failure of QueryInterface when the element does not implement it.
         /// </summary>
         public void GetSite(ref Guid guid, out object ppvSite)
         {
-            // The temporary IUnknown reference is released below. The reference QueryInterface
-            // adds stays with the pointer handed back in ppvSite.
+            // The temporary IUnknown reference and the reference QueryInterface adds are both
+            // released below; ppvSite holds the interface as an object.
             IntPtr ptr = Marshal.GetIUnknownForObject(webBrowser);
             IntPtr ppUnk;
-            Marshal.QueryInterface(ptr, ref guid, out ppUnk);
-            ppvSite = ppUnk;
+            int hr = Marshal.QueryInterface(ptr, ref guid, out ppUnk);
             Marshal.Release(ptr);
+            Marshal.ThrowExceptionForHR(hr);
+            ppvSite = Marshal.GetObjectForIUnknown(ppUnk);
+            Marshal.Release(ppUnk);
         }
         #endregion IObjectWithSite implementation
 

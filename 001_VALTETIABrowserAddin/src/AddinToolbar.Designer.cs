@@ -98,6 +98,11 @@ namespace VALTETIA.BrowserAddin
                 components.Dispose();
             }
 
+            if (disposing)
+            {
+                ConfigurationManager.Instance.ConfigurationUpdated -= OnConfigurationUpdated;
+            }
+
             base.Dispose(disposing);
         }
 

@@ -107,9 +107,10 @@ namespace VALTETIA.BrowserAddin
 			}
 			set
 			{
-				RegistryKey rootKey = Registry.LocalMachine.CreateSubKey(ApplicationData.BrowserAddin.Registry);
-
-				rootKey.SetValue(ApplicationData.RegistryElement.InstallDirectory.ToString(), value);
+				using (RegistryKey rootKey = Registry.LocalMachine.CreateSubKey(ApplicationData.BrowserAddin.Registry))
+				{
+					rootKey.SetValue(ApplicationData.RegistryElement.InstallDirectory.ToString(), value);
+				}
                 ConfigureLogger();
 			}
 		}
@@ -122,8 +123,11 @@ namespace VALTETIA.BrowserAddin
 		{
 			get
 			{
-				string valstr = (string)Registry.LocalMachine.OpenSubKey(InternetExplorerKey).GetValue("Version");
-				return (uint)(uint.Parse(valstr.Split('.')[0]));
+				using (RegistryKey ieKey = Registry.LocalMachine.OpenSubKey(InternetExplorerKey))
+				{
+					string valstr = (string)ieKey.GetValue("Version");
+					return (uint)(uint.Parse(valstr.Split('.')[0]));
+				}
 			}
 		}
 

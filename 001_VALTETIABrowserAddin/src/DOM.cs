@@ -157,7 +157,8 @@ namespace VALTETIA.BrowserAddin
 
 						for (i = 0; (i < Math.Min(startAncestors.Count, endAncestors.Count)) && (startAncestors[i] == endAncestors[i]); i++) ;
 
-						parentElement = startAncestors[i - 1];
+						/* Without a shared ancestor the whole body holds the changes */
+						parentElement = (i > 0) ? startAncestors[i - 1] : document.body;
 					}
 
 					if (parentElement != null)

@@ -93,6 +93,8 @@ namespace VALTETIA.BrowserAddin
         {
             if (this.performUpdate)
             {
+                // Reset before the reload, so the next wait blocks until the next change.
+                externalChangeEvent.Reset();
                 // Unsubscribed around the reload so that any ConfigurationUpdated raised by it
                 // does not reach OnConfigurationUpdated and mark the change as our own.
                 ConfigurationManager.Instance.ConfigurationUpdated -= new ConfigurationManager.ConfigurationUpdatedEventHandler(OnConfigurationUpdated);

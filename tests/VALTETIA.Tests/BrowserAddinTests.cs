@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -250,6 +251,38 @@ public class BrowserAddinTests : IClassFixture<BrowserAddinFixture>, IDisposable
     }
 
     [Fact]
+    public void ChangeFromTheSetupToolReloadsTheConfigurationOnce()
+    {
+        int reloads = 0;
+        ConfigurationManager.ConfigurationUpdatedEventHandler counter = (s, e) => Interlocked.Increment(ref reloads);
+        ExternalConfigurationChanges.Start();
+        Settle();
+        ConfigurationManager.Instance.ConfigurationUpdated += counter;
+        try
+        {
+            using (EventWaitHandle setupTool = new EventWaitHandle(false, EventResetMode.ManualReset, @"Galdevia.IE.506A7AF0-14AB-47c3-997A-DD03D5B29E84"))
+                setupTool.Set();
+            Thread.Sleep(500);
+        }
+        finally
+        {
+            ConfigurationManager.Instance.ConfigurationUpdated -= counter;
+        }
+        Assert.Equal(1, reloads);
+    }
+
+    [Fact]
+    public void HostGetsTheSiteBackAsTheInterfaceItAsks()
+    {
+        Guid unknown = new Guid("00000000-0000-0000-C000-000000000046");
+        object site;
+        ((IObjectWithSite)bho).GetSite(ref unknown, out site);
+        Assert.Same(browser, site);
+        Assert.Equal(0, Marshal.Release(Marshal.GetIUnknownForObject(browser))); // no reference left behind
+        Assert.Throws<InvalidCastException>(() => { Guid other = typeof(IObjectWithSite).GUID; ((IObjectWithSite)bho).GetSite(ref other, out site); });
+    }
+
+    [Fact]
     public void FocusedTabUpdatesItsToolbarsUntilTheBrowserQuits()
     {
         int updates = 0;
@@ -383,6 +416,16 @@ public class BrowserAddinTests : IClassFixture<BrowserAddinFixture>, IDisposable
         Click(countries.DropDownItems[0]);
         Assert.Null(ConfigurationManager.Instance.Configuration.IsoOverride[Url]);
         Assert.Equal("+442079460018", Marked()[0]);
+    }
+
+    [Fact]
+    public void DisposedToolbarNoLongerFollowsTheConfiguration()
+    {
+        AddinToolbar toolbar = SitedToolbar();
+        ToolStripItem status = Item(toolbar, "ApplicationStatusButton");
+        toolbar.Dispose();
+        Configure(c => c.Enabled = false);
+        Assert.Equal(VALTETIA.Languages.Properties.Resources.applicationStatusEnabled, status.ToolTipText);
     }
 
     [Fact]
