@@ -153,10 +153,11 @@ namespace VALTETIA.OfficeSmartTag
 
             set
             {
-                // Clearing through Number leaves calledParty as a one-entry list of an empty
-                // number until the lookup below replaces it.
+                // Clearing through Number leaves an empty contact list, so calledParty is reset to
+                // null; a contact found below, or in the browser the text itself, fills it.
                 Number = string.Empty;
                 name = string.Empty;
+                calledParty = null;
 
                 if (RunningInOutlook || OutlookRunning)
                 {

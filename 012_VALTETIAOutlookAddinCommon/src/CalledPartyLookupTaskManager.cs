@@ -110,15 +110,16 @@ namespace VALTETIA.OutlookAddinCommon
             private static ILog logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
             private CalledParty calledParty;
             private object lockObject = new object();
+            private Thread thread;
             #endregion
 
             #region Constructor
             public CalledPartyLookupTask(O.Inspector inspector, OutlookAddinCommon addIn)
             {
-                Thread thread = new Thread(() =>
+                thread = new Thread(() =>
                 {
-                    // The lock is held for the whole lookup, so the CalledParty getter blocks
-                    // until it finishes.
+                    // The lock is held for the whole lookup; the CalledParty getter joins the
+                    // thread, so it waits until the lookup finishes.
                     lock (lockObject)
                     {
                         try
@@ -132,23 +133,24 @@ namespace VALTETIA.OutlookAddinCommon
                     }
                 });
                 // The thread starts before the task is added to the table, so a read can follow at
-                // once and then waits on the lock.
+                // once and then waits for the thread.
                 thread.Start();
-                // Yields the time slice so the new thread can usually take the lock before any
-                // reader asks for the result.
+                // Yields the time slice so the new thread can start before any reader asks for the
+                // result.
                 Thread.Sleep(0);
             }
             #endregion
 
             #region Public properties
             /// <summary>
-            /// Null until the lookup ends, and also null when it failed or found nothing.
+            /// Waits for the lookup to end; null when it failed or found nothing.
             /// </summary>
             public CalledParty CalledParty
             {
                 get
                 {
                     CalledParty cp = null;
+                    thread.Join();
                     lock (lockObject)
                     {
                         cp = this.calledParty;

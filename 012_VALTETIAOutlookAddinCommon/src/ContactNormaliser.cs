@@ -35,8 +35,17 @@ namespace VALTETIA.OutlookAddinCommon
             foreach (CultureInfo ci in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
             {
                 // Rebuilt from the name with user overrides off, so the region reflects the
-                // culture's defaults, not the current user's settings.
-                RegionInfo ri = new RegionInfo(new CultureInfo(ci.Name, false).LCID);
+                // culture's defaults, not the current user's settings. Cultures with a custom or
+                // unassigned locale id have no region to build and are skipped.
+                RegionInfo ri;
+                try
+                {
+                    ri = new RegionInfo(new CultureInfo(ci.Name, false).LCID);
+                }
+                catch (ArgumentException)
+                {
+                    continue;
+                }
                 String countryName = ri.DisplayName.ToLower();
                 // Several cultures share a region, for example many Spanish cultures; only the
                 // first one seen for a display name is kept.
@@ -61,7 +70,7 @@ namespace VALTETIA.OutlookAddinCommon
         /// </summary>
         private static String GetLocale(String countryName)
         {
-            String result = IsoUtilities.DesktopIsoCode;
+            String result = IsoUtilities.DesktopCountryCode;
             if (!String.IsNullOrEmpty(countryName) && ContactNormaliser.cultureIsoCodes.ContainsKey(countryName.ToLower()))
             {
                 result = ContactNormaliser.cultureIsoCodes[countryName.ToLower()].ToString();
@@ -85,12 +94,13 @@ namespace VALTETIA.OutlookAddinCommon
                 matchingProperties[MatchingProperties.ValidationTest.Strict] = false;
                 String num = number.Trim();
                 // International prefixes are rewritten as "+", for example "0044 20 7946 0000"
-                // becomes "+44 20 7946 0000" and "01144..." becomes "+44...".
+                // becomes "+44 20 7946 0000" and, where the country dials out with 011, "01144..."
+                // becomes "+44...".
                 if (num.StartsWith("00"))
                 {
                     num = "+" + num.Remove(0, 2);
                 }
-                else if (num.StartsWith("011"))
+                else if (num.StartsWith("011") && rule.Valid && rule.Prefix == "011")
                 {
                     num = "+" + num.Remove(0, 3);
                 }
@@ -132,8 +142,8 @@ namespace VALTETIA.OutlookAddinCommon
                 {
                     // With a full name the result is "Name (Company)"; without one it is just the
                     // company.
-                    String format = String.IsNullOrEmpty(name) ? "{0}" : name + " ({0})";
-                    name = String.Format(format, ci.CompanyName);
+                    String format = String.IsNullOrEmpty(name) ? "{0}" : "{1} ({0})";
+                    name = String.Format(format, ci.CompanyName, name);
                 }
                 if (String.IsNullOrEmpty(name))
                 {

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Security;
 using System.Text;
 using VALTETIA.Common;
 using VALTETIA.CommsDispatcher;
@@ -299,7 +300,9 @@ namespace VALTETIA.OutlookAddinCommon
                     string id = string.Format(CallButtonIdFormat, (++buttonIndex).ToString());
 
                     // the Uri + DisplayName will uniquely identify a call, since the displayname is appended to the invoked number as a query, making it unique
-                    xmlStr.Append(string.Format(CallButtonFormat, id, contact, contact, calledParty.DisplayName, contact.Uri));
+                    // The values are escaped because they go into XML attributes.
+                    xmlStr.Append(string.Format(CallButtonFormat, id, SecurityElement.Escape(contact.ToString()), SecurityElement.Escape(contact.ToString()),
+                        SecurityElement.Escape(calledParty.DisplayName), SecurityElement.Escape(contact.Uri)));
                 }
             }
             else
@@ -664,8 +667,8 @@ namespace VALTETIA.OutlookAddinCommon
                     // The tag is used as the index into ConferenceBridges, so it must stay
                     // zero-based and in the same order as the list.
                     string id = string.Format(CallButtonIdFormat, buttonIndex.ToString());
-                    sb.Append(string.Format(AddConferenceDetailsButtonFormat, id, bridge.Description,
-                        BuildSuperTip(bridge), bridge.Description, buttonIndex.ToString()));
+                    sb.Append(string.Format(AddConferenceDetailsButtonFormat, id, SecurityElement.Escape(bridge.Description),
+                        BuildSuperTip(bridge), SecurityElement.Escape(bridge.Description), buttonIndex.ToString()));
                     buttonIndex++;
                 }
                 result = string.Format(DynamicMenuFormat, sb.ToString());

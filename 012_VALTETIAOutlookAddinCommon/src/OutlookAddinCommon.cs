@@ -186,14 +186,14 @@ namespace VALTETIA.OutlookAddinCommon
         /// <returns></returns>
         static public bool IsSenderCurrentUser(object item, Microsoft.Office.Interop.Outlook.Application app)
         {
-            // Returns false when no address entry can be resolved from the item.
+            // Returns false when no address entry can be resolved from the item, or it has no address.
             return  IsAddressCurrentUser(GetAddressEntryFromItem(item, app), app);
         }
 
         static private bool IsAddressCurrentUser(Microsoft.Office.Interop.Outlook.AddressEntry ae, Microsoft.Office.Interop.Outlook.Application app)
         {
             bool rc=false;
-            if (ae!=null)
+            if (ae!=null && ae.Address!=null)
             {
                 // The comparison ignores case because both addresses are upper-cased.
                 rc=ae.Address.ToUpper().Equals(app.Session.CurrentUser.Address.ToUpper());

@@ -131,6 +131,16 @@ public class SmartTagTests : IDisposable
     }
 
     [Fact]
+    public void PersonVerbInTheBrowserCallsTheTextWithoutOutlook()
+    {
+        // The test runs without Outlook, so in the browser the person tag's text is the number.
+        const string Browser = "InternetExplorer.Application";
+        ISmartTagAction2 action = new SmartTagAction();
+        action.SmartTagInitialize(Browser);
+        Assert.Equal("Call 0161 496 0123", action.get_VerbCaptionFromID2(11, Browser, 2057, null, "0161 496 0123", null, null));
+    }
+
+    [Fact]
     public void InvokeCallsThroughTheDispatcher()
     {
         TcpListener free = new TcpListener(IPAddress.Loopback, 0);
