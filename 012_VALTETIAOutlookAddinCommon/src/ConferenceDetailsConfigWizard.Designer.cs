@@ -280,7 +280,7 @@ namespace VALTETIA.OutlookAddinCommon
             // 
             this.btScan.AutoSize = true;
             this.btScan.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btScan.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btScan.DialogResult = System.Windows.Forms.DialogResult.None;
             this.btScan.Font = new System.Drawing.Font("Arial", 8.25F);
             this.btScan.Location = new System.Drawing.Point(217, 197);
             this.btScan.MaximumSize = new System.Drawing.Size(200, 0);

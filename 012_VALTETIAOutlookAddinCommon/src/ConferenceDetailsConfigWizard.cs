@@ -626,6 +626,12 @@ namespace VALTETIA.OutlookAddinCommon
             if (e.Error != null)
             {
                 logger.Error("OnScanCalendarForDataCompleted failure during scan.", e.Error);
+                // A failed scan found nothing: unless the form is closing, the wizard moves on to
+                // the bridge page as after an empty scan.
+                if (!calendarDataScanner.CancellationPending)
+                {
+                    BeginInvoke(new MethodInvoker(() => OnNextClick(this, null)));
+                }
                 return;
             }
             if (!e.Cancelled)

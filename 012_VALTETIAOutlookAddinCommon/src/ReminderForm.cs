@@ -116,6 +116,10 @@ namespace VALTETIA.OutlookAddinCommon
 
             this.FormClosing += OnReminderFormFormClosing;
             reminderUpdateTimer.Start();
+
+            // Reading Handle creates the window on the thread that creates the form, the one with
+            // the message loop, so UpdateReminderWindow can queue to it from any thread.
+            var handle = this.Handle;
         }
 
         private OutlookAddinCommon AddIn { get; set; }
@@ -171,13 +175,13 @@ namespace VALTETIA.OutlookAddinCommon
                     listViewReminders.Items[0].Selected = true;
 
                     // Tweak the form title.
-                    if (Reminders.Count == 1)
+                    if (listViewReminders.Items.Count == 1)
                     {
                         Text = Languages.Properties.Resources.titleReminder;
                     }
                     else
                     {
-                        Text = string.Format(Languages.Properties.Resources.titleReminderFormat, Reminders.Count);
+                        Text = string.Format(Languages.Properties.Resources.titleReminderFormat, listViewReminders.Items.Count);
                     }
                 }
                 else
@@ -266,8 +270,12 @@ namespace VALTETIA.OutlookAddinCommon
 
         private void SetupActionButton (ReminderListItem reminderItem)
         {
-            // This clears the menu left from the previously selected reminder before this one's
-            // choices are built.
+            // This disposes and clears the menu left from the previously selected reminder before
+            // this one's choices are built.
+            if (btAction.SplitMenuStrip != null)
+            {
+                btAction.SplitMenuStrip.Dispose();
+            }
             btAction.SplitMenuStrip = null;   // Remove any previous context menu.
 
             if (reminderItem != null)
@@ -306,7 +314,7 @@ namespace VALTETIA.OutlookAddinCommon
                     }
                 }
 
-                if (calledParty != null)
+                if (calledParty != null && calledParty.Contacts != null && calledParty.Contacts.Count > 0)
                 {
                     // A menu is only needed when there is more than one choice: several numbers,
                     // or one number plus a web link. A single choice is stored in Tag and used
@@ -499,8 +507,8 @@ namespace VALTETIA.OutlookAddinCommon
             if (!this.IsHandleCreated)
             {
                 // BeginInvoke needs a window handle, and reading Handle forces it to be created.
-                // Without this, a call made before the form was ever shown would throw instead of
-                // queuing the update.
+                // The constructor already creates it on the form's own thread, so this is not
+                // normally reached.
                 var handle = this.Handle;
             }
             this.BeginInvoke(showForm);

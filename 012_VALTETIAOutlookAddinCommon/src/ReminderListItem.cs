@@ -199,14 +199,15 @@ namespace VALTETIA.OutlookAddinCommon
                 {
                     suffix = String.Format(Language.dueDaysFormat, Convert.ToInt32(span.TotalDays));
                 }
-                else if (Convert.ToInt32(span.TotalDays) == 7)
+                else if (Convert.ToInt32(span.TotalDays / 7) == 1)
                 {
+                    // Below 10.5 days, TotalDays / 7 rounds to 1, which takes the singular text.
                     suffix = Language.dueWeek;
                 }
                 else
                 {
-                    // Weeks are rounded from TotalDays / 7. For example, 10 days gives 1.43, which
-                    // rounds to 1 week, and 11 days gives 1.57, which rounds to 2 weeks.
+                    // Weeks are rounded from TotalDays / 7. For example, 11 days gives 1.57, which
+                    // rounds to 2 weeks.
                     suffix = String.Format(Language.dueWeeksFormat, Convert.ToInt32(span.TotalDays/7));
                 }
 

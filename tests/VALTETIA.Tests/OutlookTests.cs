@@ -218,6 +218,17 @@ public class OutlookTests : IDisposable
     }
 
     [Fact]
+    public void CallMenuOfAContactWithAnAmpersandInItsName()
+    {
+        RibbonControl control = Open(Add(new ContactItem { FullName = "Sam Lee", CompanyName = "Marks & Spencer", BusinessAddressCountry = "United Kingdom", BusinessTelephoneNumber = "020 7946 0958" }, "sam"));
+        customUI.IsCommunicateGroupVisible(control);
+        Assert.NotNull(Pump(() => customUI.GetCallContactScreentip(control) == "Sam Lee (Marks & Spencer)" ? control : null));
+        XElement button = XElement.Parse(customUI.GetCallContactContent(control)).Elements().Single();
+        Assert.Equal("Sam Lee (Marks & Spencer)", button.Attribute("screentip").Value);
+        Assert.Equal("tel:+442079460958", button.Attribute("tag").Value);
+    }
+
+    [Fact]
     public void JoinTheConferenceOfAnAppointment()
     {
         RibbonControl control = Open(Appointment("Sync", "bob", true, 1, "Dial +44 20 7946 0500 passcode 123456 or join https://meet.example.com/j/1"));
@@ -298,6 +309,9 @@ public class OutlookTests : IDisposable
             BusinessAddressCountry = "France", BusinessTelephoneNumber = "01 42 68 53 00", HomeTelephoneNumber = "020 7946 0321", MobileTelephoneNumber = "0033 6 12 34 56 78" });
         Assert.Equal("Ann (Acme)", party.DisplayName);
         Assert.Equal(new[] { "tel:+33142685300", "tel:+442079460321", "tel:+33612345678" }, party.Contacts.Select(c => c.Uri));
+        Assert.Equal("Ann {Finance} (Acme)", ContactNormaliser.CalledParty(new ContactItem { FullName = "Ann {Finance}", CompanyName = "Acme" }).DisplayName);
+        // Without a country the desktop's (en-GB) is used.
+        Assert.Equal("tel:+442079460958", ContactNormaliser.CalledParty(new ContactItem { FullName = "Ben", BusinessTelephoneNumber = "020 7946 0958" }).Contacts.Single().Uri);
     }
 
     [Fact]
@@ -322,6 +336,79 @@ public class OutlookTests : IDisposable
         meeting.ReminderSet = false;
         meeting.Save();
         Assert.NotNull(Pump(() => form.Visible ? null : form));
+    }
+
+    [Fact]
+    public void ReminderWindowFirstUpdatedFromAnotherThreadShows()
+    {
+        Add(new TaskItem { Subject = "Call back", ReminderSet = true, ReminderTime = DateTime.Now.AddHours(-1) }, "me", OlDefaultFolders.olFolderTasks);
+        ReminderForm form = new ReminderForm(null);
+        Thread worker = new Thread(() => form.UpdateReminderWindow(outlook.Reminders));
+        worker.Start();
+        worker.Join();
+        Assert.NotNull(Pump(() => form.Visible && form.Text != string.Empty ? form : null));
+        form.Close();
+    }
+
+    [Fact]
+    public void ReminderActionButtonFollowsTheSelectedReminder()
+    {
+        AppointmentItem[] meetings = { Appointment("Numbers", "bob", true, 0.5, "Dial +44 20 7946 0500 passcode 123456"),
+            Appointment("Link", "bob", true, 0.6, "Join https://meet.example.com/j/42"), Appointment("No list", "bob", true, 0.7, "Join https://meet.example.com/j/43") };
+        foreach (AppointmentItem meeting in meetings)
+        {
+            meeting.ReminderTime = DateTime.Now.AddMinutes(-10);
+            meeting.ReminderSet = true;
+            meeting.Save();
+        }
+        using (ReminderForm form = new ReminderForm(null))
+        {
+            form.Show();
+            form.Reminders = outlook.Reminders.Cast<Reminder>().Where(r => meetings.Contains(r.Item as AppointmentItem)).ToList();
+            ListView list = (ListView)form.Controls.Find("listViewReminders", true)[0];
+            VALTETIA.UserControls.SplitButton action = (VALTETIA.UserControls.SplitButton)form.Controls.Find("btAction", true)[0];
+            Func<string, ReminderListItem> item = subject => list.Items.Cast<ReminderListItem>().Single(i => i.Text == subject);
+            Action<string> select = subject => { list.SelectedItems.Clear(); item(subject).Selected = true; };
+            // A conference party with no numbers, and one with no contacts list, beside a web link.
+            CalledParty noList = new CalledParty("No list");
+            typeof(CalledParty).GetProperty("Contacts").SetValue(noList, null);
+            typeof(ReminderListItem).GetProperty("CalledParty").SetValue(item("Link"), new CalledParty("Link"));
+            typeof(ReminderListItem).GetProperty("CalledParty").SetValue(item("No list"), noList);
+            select("Numbers");
+            Assert.Equal(item("Numbers").CalledParty.Contacts[0].Uri, action.Tag);
+            select("Link");
+            Assert.Equal("https://meet.example.com/j/42", action.Tag);
+            select("No list");
+            Assert.Equal("https://meet.example.com/j/43", action.Tag);
+        }
+    }
+
+    [Fact]
+    public void ScanButtonOfTheModalWizardStartsTheScan()
+    {
+        // The scan's completion comes back through this thread's message loop, as in Outlook.
+        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+        using (ConferenceDetailsConfigWizard wizard = new ConferenceDetailsConfigWizard(outlook))
+        {
+            Button scan = (Button)wizard.Controls.Find("btScan", true)[0];
+            ListView bridges = (ListView)wizard.Controls.Find("lvBridgeDetails", true)[0];
+            int found = 0, ticks = 0;
+            // Next's and Scan's own click handling, as their clicks run it: Mono may map the window late.
+            wizard.Shown += (s, e) => wizard.BeginInvoke(new MethodInvoker(() =>
+            {
+                typeof(ConferenceDetailsConfigWizard).GetMethod("OnNextClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(wizard, new object[] { null, EventArgs.Empty });
+                typeof(Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(scan, new object[] { EventArgs.Empty });
+            }));
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) => { if ((found = bridges.Items.Count) > 0 || ++ticks > 200) wizard.Close(); };
+                timer.Start();
+                wizard.ShowDialog();
+            }
+            Assert.Equal(1, found);
+        }
     }
 
     [Fact]
