@@ -230,37 +230,28 @@ namespace VALTETIA.OfficeSmartTag
             // process-wide handle.
             using (RegistryKey smartTagRegistryKey = Registry.ClassesRoot)
             {
-                // Check whether the ProgId key exists
-                using (RegistryKey progIdKey = (smartTagRegistryKey != null) ? smartTagRegistryKey.OpenSubKey(smartTagProgId, true) : null)
+                // The ProgId key is deleted if it exists
+                if (smartTagRegistryKey != null)
                 {
-                    if (progIdKey != null)
-                    {
-                        smartTagRegistryKey.DeleteSubKeyTree(smartTagProgId);
-                    }
+                    smartTagRegistryKey.DeleteSubKeyTree(smartTagProgId, false);
                 }
             }
 
             using (RegistryKey clsidRegistryKey = Registry.ClassesRoot.OpenSubKey(RootCLSIidKey, true))
             {
-                // Check whether the CLSID key exists
-                using (RegistryKey guidKey = (clsidRegistryKey != null) ? clsidRegistryKey.OpenSubKey(guid, true) : null)
+                // The CLSID key is deleted if it exists
+                if (clsidRegistryKey != null)
                 {
-                    if (guidKey != null)
-                    {
-                        clsidRegistryKey.DeleteSubKeyTree(guid);
-                    }
+                    clsidRegistryKey.DeleteSubKeyTree(guid, false);
                 }
             }
 
             using (RegistryKey sftwareCLSIdRegistryKey = Registry.LocalMachine.OpenSubKey(SoftwareCLSIdKey, true))
             {
-                // Check whether the CLSID key exists
-                using (RegistryKey guidKey = (sftwareCLSIdRegistryKey != null) ? sftwareCLSIdRegistryKey.OpenSubKey(guid, true) : null)
+                // The CLSID key is deleted if it exists
+                if (sftwareCLSIdRegistryKey != null)
                 {
-                    if (guidKey != null)
-                    {
-                        sftwareCLSIdRegistryKey.DeleteSubKeyTree(guid);
-                    }
+                    sftwareCLSIdRegistryKey.DeleteSubKeyTree(guid, false);
                 }
             }
 

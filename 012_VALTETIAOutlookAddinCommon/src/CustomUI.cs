@@ -301,7 +301,8 @@ namespace VALTETIA.OutlookAddinCommon
 
                     // the Uri + DisplayName will uniquely identify a call, since the displayname is appended to the invoked number as a query, making it unique
                     // The values are escaped because they go into XML attributes.
-                    xmlStr.Append(string.Format(CallButtonFormat, id, SecurityElement.Escape(contact.ToString()), SecurityElement.Escape(contact.ToString()),
+                    string label = SecurityElement.Escape(contact.ToString());
+                    xmlStr.Append(string.Format(CallButtonFormat, id, label, label,
                         SecurityElement.Escape(calledParty.DisplayName), SecurityElement.Escape(contact.Uri)));
                 }
             }
