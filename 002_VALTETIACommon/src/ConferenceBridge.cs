@@ -84,8 +84,7 @@ namespace VALTETIA.Common
             key.SetValue(ConferenceBridgeRegistryElement.HostWebCollaborationUrl.ToString(), HostWebCollaborationUrl);
 
             // remove existing access numbers, this implementation dumps any odd names or existing access numbers
-            // Sorted as Windows' registry enumerates them; Mono's file registry gives directory order.
-            foreach (String subKeyName in key.GetSubKeyNames().OrderBy(name => name, StringComparer.OrdinalIgnoreCase))
+            foreach (String subKeyName in key.GetSubKeyNames())
             {
                 if (Regex.IsMatch(subKeyName, AccessNumberKeyMatch))
                 {
