@@ -325,7 +325,6 @@ public class BrowserAddinTests : IClassFixture<BrowserAddinFixture>, IDisposable
             Registry.ClassesRoot.DeleteSubKeyTree(createdClassKey, false);
     }
 
-
     [Fact]
     public void BlockedAndIsoConfigurationsGoByHostAndPersist()
     {

@@ -106,7 +106,6 @@ public class OutlookTests : IDisposable
             Registry.CurrentUser.DeleteSubKeyTree(createdConferenceKey, false);
     }
 
-
     static string Id(string key)
     {
         return string.Concat(Encoding.ASCII.GetBytes(key).Select(b => b.ToString("X2")));

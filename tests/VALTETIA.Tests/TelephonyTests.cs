@@ -66,7 +66,6 @@ public class TelephonyTests : IDisposable
         File.Delete(file);
     }
 
-
     /// <summary>As an administrator sets it: the server's address, and the dialer settings if any.</summary>
     void Configure(ConferenceDialerConfigItem dialer)
     {
