@@ -19,7 +19,7 @@ if [ "$action" = install ]; then
   cp "$root"/010_VALTETIAOfficeAddinInstall/bin/Debug/net48/*.dll "$root"/010_VALTETIAOfficeAddinInstall/bin/Debug/net48/*.exe "$targ/"
   cp "$root"/015_VALTETIAOutlookAddin/bin/Debug/net48/*.dll "$root"/016_VALTETIAOutlookAddinProxy/bin/Debug/net48/VALTETIA.OutlookAddinProxy.dll "$targ/"
   cp "$root"/VALTETIA.HelpLauncher/bin/Debug/net48/Help/*.zip "$targ/Help/"
-  cp "$root"/008_VALTETIALogging/bin/Debug/net48/Logs/log4net.config "$targ/Logs/"
+  cp "$root"/VALTETIA.Logging/bin/Debug/net48/Logs/log4net.config "$targ/Logs/"
   cp "$root"/015_VALTETIAOutlookAddin/VALTETIA.OutlookAddin.vsto "$targ/"
   uninstall=
 else
