@@ -16,7 +16,7 @@ targ=${4:-/tmp/VALTETIA-OfficeAddin}
 if [ "$action" = install ]; then
   echo 'Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Galdevia\VALTETIA\v6.3.0\Office Add-in").Close();' | csharp
   mkdir -p "$targ/Help" "$targ/Logs"
-  cp "$root"/010_VALTETIAOfficeAddinInstall/bin/Debug/net48/*.dll "$root"/010_VALTETIAOfficeAddinInstall/bin/Debug/net48/*.exe "$targ/"
+  cp "$root"/VALTETIA.OfficeAddinInstall/bin/Debug/net48/*.dll "$root"/VALTETIA.OfficeAddinInstall/bin/Debug/net48/*.exe "$targ/"
   cp "$root"/015_VALTETIAOutlookAddin/bin/Debug/net48/*.dll "$root"/016_VALTETIAOutlookAddinProxy/bin/Debug/net48/VALTETIA.OutlookAddinProxy.dll "$targ/"
   cp "$root"/VALTETIA.HelpLauncher/bin/Debug/net48/Help/*.zip "$targ/Help/"
   cp "$root"/VALTETIA.Logging/bin/Debug/net48/Logs/log4net.config "$targ/Logs/"
