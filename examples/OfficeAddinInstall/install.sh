@@ -17,7 +17,7 @@ if [ "$action" = install ]; then
   echo 'Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Galdevia\VALTETIA\v6.3.0\Office Add-in").Close();' | csharp
   mkdir -p "$targ/Help" "$targ/Logs"
   cp "$root"/VALTETIA.OfficeAddinInstall/bin/Debug/net48/*.dll "$root"/VALTETIA.OfficeAddinInstall/bin/Debug/net48/*.exe "$targ/"
-  cp "$root"/VALTETIA.OutlookAddin/bin/Debug/net48/*.dll "$root"/016_VALTETIAOutlookAddinProxy/bin/Debug/net48/VALTETIA.OutlookAddinProxy.dll "$targ/"
+  cp "$root"/VALTETIA.OutlookAddin/bin/Debug/net48/*.dll "$root"/VALTETIA.OutlookAddinProxy/bin/Debug/net48/VALTETIA.OutlookAddinProxy.dll "$targ/"
   cp "$root"/VALTETIA.HelpLauncher/bin/Debug/net48/Help/*.zip "$targ/Help/"
   cp "$root"/VALTETIA.Logging/bin/Debug/net48/Logs/log4net.config "$targ/Logs/"
   cp "$root"/VALTETIA.OutlookAddin/VALTETIA.OutlookAddin.vsto "$targ/"
