@@ -33,8 +33,7 @@ namespace VALTETIA.HelpLauncher
         /// </summary>
         private static void RunHelp(string path, bool localised)
         {
-            HelpForm loginForm = new HelpForm(PathToUri(path), null, localised);
-            System.Windows.Forms.Application.Run(loginForm);
+            System.Windows.Forms.Application.Run(new HelpForm(PathToUri(path), null, localised));
         }
 
         /// <summary>
