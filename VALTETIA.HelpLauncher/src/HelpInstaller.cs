@@ -52,17 +52,17 @@ namespace VALTETIA.HelpLauncher
         /// <param name="helpPath">The help path.</param>
         private static void UnzipFiles(string helpPath, string[] zipfiles)
         {
-            foreach (string description in zipfiles)
+            foreach (string zipFile in zipfiles)
             {
                 // Decompress the archive in the target folder
-                ZipStorer zs = ZipStorer.Open(description, FileAccess.Read);
+                ZipStorer zs = ZipStorer.Open(zipFile, FileAccess.Read);
                 try
                 {
                     List<ZipStorer.ZipFileEntry> dir = zs.ReadCentralDir();
 
                     // Each archive is extracted into a folder named after it, e.g. Help\de\sfdc.zip
                     // goes to Help\de\sfdc.
-                    string helpFolder = Path.Combine(helpPath, Path.GetFileNameWithoutExtension(description));
+                    string helpFolder = Path.Combine(helpPath, Path.GetFileNameWithoutExtension(zipFile));
 
                     foreach (ZipStorer.ZipFileEntry entry in dir)
                     {
