@@ -20,7 +20,7 @@ namespace VALTETIA.Logging
                 if (!configured)
                 {
                     LoggingDirectory = Path.Combine(SystemUtilities.UserApplicationDataDirectory, appName);
-                    var logFile = Path.Combine(Path.Combine(path, "Logs"), "log4net.config");
+                    var configFile = Path.Combine(Path.Combine(path, "Logs"), "log4net.config");
 
                     // Context properties are set before the configuration file is read, so
                     // patterns in that file referring to LoggingDir, AppName, Procid or Username
@@ -32,9 +32,9 @@ namespace VALTETIA.Logging
 
                     // With no config file, logging stays unconfigured, yet configured is still
                     // set, so later calls never retry.
-                    if (File.Exists(logFile))
+                    if (File.Exists(configFile))
                     {
-                        log4net.Config.XmlConfigurator.ConfigureAndWatch(new FileInfo(logFile));
+                        log4net.Config.XmlConfigurator.ConfigureAndWatch(new FileInfo(configFile));
                     }
 
                     configured = true;
