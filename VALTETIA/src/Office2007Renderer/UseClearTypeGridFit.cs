@@ -23,7 +23,7 @@ namespace VALTETIA.Office2007Renderer
 
         public void Dispose()
         {
-            graphics.TextRenderingHint = oldTextRenderingHint; ;
+            graphics.TextRenderingHint = oldTextRenderingHint;
         }
     }
 }
