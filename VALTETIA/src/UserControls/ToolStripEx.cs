@@ -9,9 +9,9 @@ namespace VALTETIA.UserControls
     /// </summary>
     public class ToolStripEx : ToolStrip
     {
-        private const uint MouseActivatedWindowsMessage = 33;
-        private const uint ActivateWindowKeepMouseMessage = 1;
-        private const uint ActivateWindowDiscardMouseMessage = 2;
+        private const uint WM_MOUSEACTIVATE = 33;
+        private const uint MA_ACTIVATE = 1;
+        private const uint MA_ACTIVATEANDEAT = 2;
 
         protected override void WndProc(ref Message m)
         {
@@ -19,9 +19,9 @@ namespace VALTETIA.UserControls
             // and replaced.
             base.WndProc(ref m);
 
-            if (m.Msg == MouseActivatedWindowsMessage && m.Result == (IntPtr)ActivateWindowDiscardMouseMessage)
+            if (m.Msg == WM_MOUSEACTIVATE && m.Result == (IntPtr)MA_ACTIVATEANDEAT)
             {
-                m.Result = (IntPtr)ActivateWindowKeepMouseMessage;
+                m.Result = (IntPtr)MA_ACTIVATE;
             }
         }
     }
