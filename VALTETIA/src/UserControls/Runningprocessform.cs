@@ -266,7 +266,7 @@ namespace VALTETIA.UserControls
         /// match is exact and case-sensitive. Each running instance adds its own line, so
         /// duplicates can appear.
         /// </summary>
-        private static List<string> GetRunningProcesses(List<string> pnames)
+        private static List<string> GetRunningProcesses(List<string> processNames)
         {
             List<string> output = new List<string>();
             foreach (Process p in Process.GetProcesses())
@@ -274,7 +274,7 @@ namespace VALTETIA.UserControls
                 // Mono reads the name from /proc only now and throws for a process that ended
                 // since the list was taken (Windows takes the names with the list): skip it.
                 try { p.ProcessName.ToString(); } catch (InvalidOperationException) { continue; }
-                if (pnames.Contains(p.ProcessName))
+                if (processNames.Contains(p.ProcessName))
                 {
                     string info = p.ProcessName + ".exe";
                     if (!string.IsNullOrEmpty(p.MainWindowTitle))
