@@ -21,8 +21,8 @@ namespace VALTETIA.OfficeAddinInstall
         /// The verb prefix (CREATE or DELETE) is the first path segment, so
         /// DeleteSubKeyTree("CREATE") or DeleteSubKeyTree("DELETE") clears a whole branch at once.
         /// </summary>
-        private static string CreateAddinInstruction = string.Format(@"CREATE\{0}\{1}", OutlookApplciationPath, "VALTETIA.OutlookAddin");
-        private static string DeleteAddinInstruction = string.Format(@"DELETE\{0}\{1}", OutlookApplciationPath, "VALTETIA.OutlookAddin");
+        private static string CreateAddinInstruction = string.Format(@"CREATE\{0}\{1}", OutlookApplciationPath, Constants.OutlookAddinName);
+        private static string DeleteAddinInstruction = string.Format(@"DELETE\{0}\{1}", OutlookApplciationPath, Constants.OutlookAddinName);
         private static string[] ManifestTags = new string[] { "Signature", "KeyInfo", "KeyValue" };
         private static string CreateVstoInclusionInstruction = string.Format(@"CREATE\{0}", UserVstoInclusion);
         private static string DeleteVstoInclusionInstruction = string.Format(@"DELETE\{0}", UserVstoInclusion);
