@@ -301,14 +301,14 @@ namespace VALTETIA.OfficeAddinInstall
         private static void IncrementCounter(RegistryKey instructionKey)
         {
             int counter = 1;
-            object tmp = instructionKey.GetValue("Count");
+            object storedCount = instructionKey.GetValue("Count");
             // A Count at int.MaxValue wraps back to 1 rather than overflowing. A missing Count
             // also starts at 1, so a freshly created tree gets Count = 1. The cast assumes Count
             // was stored as a DWord, as the SetValue below does; any other kind throws
             // InvalidCastException.
-            if ((tmp != null) && ((int)tmp != int.MaxValue))
+            if ((storedCount != null) && ((int)storedCount != int.MaxValue))
             {
-                counter = ((int)tmp) + 1;
+                counter = ((int)storedCount) + 1;
             }
 
             instructionKey.SetValue("Count", counter, RegistryValueKind.DWord);
