@@ -120,15 +120,15 @@ namespace VALTETIA.OfficeSmartTag
                                     "] strongName=[" + asmName.ToString() + "]");
                         }
 
-                        Assembly ass = Assembly.Load(asmName);
+                        Assembly proxyAssembly = Assembly.Load(asmName);
 
-                        if (ass != null)
+                        if (proxyAssembly != null)
                         {
-                            logger.Debug("AddIn - load new Assembly a.Name=[" + ass.GetName().Name +
-                                    "] strongName=[" + ass.GetName() + "]");
+                            logger.Debug("AddIn - load new Assembly a.Name=[" + proxyAssembly.GetName().Name +
+                                    "] strongName=[" + proxyAssembly.GetName() + "]");
                         }
 
-                        Type type = ass.GetType(ProxyClass);
+                        Type type = proxyAssembly.GetType(ProxyClass);
                         addIn = Activator.CreateInstance(type) as IAddInUtilities;
                     }
                     catch (Exception e)
