@@ -206,13 +206,13 @@ namespace VALTETIA.OfficeSmartTag
         {
             get
             {
-                ContactNumber num = null;
+                ContactNumber contact = null;
                 // A negative position is not guarded against and will throw from the list.
                 if (calledParty != null && pos < calledParty.Contacts.Count)
                 {
-                    num = calledParty.Contacts[pos];
+                    contact = calledParty.Contacts[pos];
                 }
-                return num;
+                return contact;
             }
         }
 
