@@ -60,10 +60,10 @@ namespace VALTETIA.OfficeSmartTag
                 {
                     // Person verbs 11..23 map to contact positions 0..12, so verb 11 is the first
                     // contact.
-                    ContactNumber c = calledParty[verbID - Constants.MinimumPersonaVerbId];
-                    if (c != null)
+                    ContactNumber contact = calledParty[verbID - Constants.MinimumPersonaVerbId];
+                    if (contact != null)
                     {
-                        rc = string.Format(VALTETIA.Languages.Properties.Resources.callButton, c.ToString());
+                        rc = string.Format(VALTETIA.Languages.Properties.Resources.callButton, contact.ToString());
                     }
                 }
             }
