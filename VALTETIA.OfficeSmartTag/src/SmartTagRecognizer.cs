@@ -115,15 +115,15 @@ namespace VALTETIA.OfficeSmartTag
 
                 List<MatchedElement> items =
                 MatchedElement.FindElements(text, new MatchingProperties(locale, false, false));
-                foreach (MatchedElement m in items)
+                foreach (MatchedElement element in items)
                 {
                     ISmartTagProperties bag = site.GetNewPropertyBag();
-                    bag.Write(Constants.CallElement, m.CallElement);
+                    bag.Write(Constants.CallElement, element.CallElement);
                     // MatchedElement.Index is zero-based but the site takes one-based positions,
                     // hence +1; a match at index 0 of length 5 is committed as start 1, length 5.
-                    site.CommitSmartTag2(Constants.CallAssistantSmartTagName, m.Index + 1, m.Length, bag);
-                    logger.Debug("Recognize2 commit: Element='" + m.CallElement +
-                                "' idx='" + (m.Index + 1) + "' len='" + m.Length + "'");
+                    site.CommitSmartTag2(Constants.CallAssistantSmartTagName, element.Index + 1, element.Length, bag);
+                    logger.Debug("Recognize2 commit: Element='" + element.CallElement +
+                                "' idx='" + (element.Index + 1) + "' len='" + element.Length + "'");
                 }
             }
             catch (Exception e)
