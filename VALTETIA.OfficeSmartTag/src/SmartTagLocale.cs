@@ -39,13 +39,13 @@ namespace VALTETIA.OfficeSmartTag
         /// <summary>
         /// Returns the two-letter ISO country for the locale, or empty on any failure.
         /// </summary>
-        private static string GetLocaleInfo(uint localeInfo)
+        private static string GetLocaleInfo(uint locale)
         {
             string rc = string.Empty;
             try
             {
                 StringBuilder sb = new StringBuilder(256);
-                int retVal = GetLocaleInfo(localeInfo, LCTYPE.LOCALE_SISO3166CTRYNAME, sb, sb.Capacity);
+                int retVal = GetLocaleInfo(locale, LCTYPE.LOCALE_SISO3166CTRYNAME, sb, sb.Capacity);
                 if (retVal > 0)
                 {
                     // The API's returned count includes the terminating null, so one is dropped; a
