@@ -256,11 +256,11 @@ namespace VALTETIA.OfficeSmartTag
             }
 
             // Remove any per user registrations.
-            foreach (string u in Registry.Users.GetSubKeyNames())
+            foreach (string userKeyName in Registry.Users.GetSubKeyNames())
             {
                 // Each loaded user hive is checked for the class under its Software\Classes\CLSID
                 // key; missing keys are ignored.
-                Registry.Users.DeleteSubKeyTree(u + BackSlash + SoftwareCLSIdBackSlashKey + guid, false);
+                Registry.Users.DeleteSubKeyTree(userKeyName + BackSlash + SoftwareCLSIdBackSlashKey + guid, false);
             }
         }
     }
