@@ -82,8 +82,7 @@ namespace VALTETIA.OfficeSmartTag
                 bool rc = false;
 
                 // enumerate all processes and look for a match against 'OUTLOOK'
-                Process[] all = Process.GetProcesses();
-                foreach (Process p in all)
+                foreach (Process p in Process.GetProcesses())
                 {
                     if (p.ProcessName == Constants.OutlookAssembly)
                     {
