@@ -21,8 +21,8 @@ namespace VALTETIA.OfficeAddinInstall
         /// The verb prefix (CREATE or DELETE) is the first path segment, so
         /// DeleteSubKeyTree("CREATE") or DeleteSubKeyTree("DELETE") clears a whole branch at once.
         /// </summary>
-        private static string CreateAddinInstruction = string.Format(@"CREATE\{0}\{1}", OutlookApplciationPath, "VALTETIA.OutlookAddin");
-        private static string DeleteAddinInstruction = string.Format(@"DELETE\{0}\{1}", OutlookApplciationPath, "VALTETIA.OutlookAddin");
+        private static string CreateAddinInstruction = string.Format(@"CREATE\{0}\{1}", OutlookApplciationPath, Constants.OutlookAddinName);
+        private static string DeleteAddinInstruction = string.Format(@"DELETE\{0}\{1}", OutlookApplciationPath, Constants.OutlookAddinName);
         private static string[] ManifestTags = new string[] { "Signature", "KeyInfo", "KeyValue" };
         private static string CreateVstoInclusionInstruction = string.Format(@"CREATE\{0}", UserVstoInclusion);
         private static string DeleteVstoInclusionInstruction = string.Format(@"DELETE\{0}", UserVstoInclusion);
@@ -301,14 +301,14 @@ namespace VALTETIA.OfficeAddinInstall
         private static void IncrementCounter(RegistryKey instructionKey)
         {
             int counter = 1;
-            object tmp = instructionKey.GetValue("Count");
+            object storedCount = instructionKey.GetValue("Count");
             // A Count at int.MaxValue wraps back to 1 rather than overflowing. A missing Count
             // also starts at 1, so a freshly created tree gets Count = 1. The cast assumes Count
             // was stored as a DWord, as the SetValue below does; any other kind throws
             // InvalidCastException.
-            if ((tmp != null) && ((int)tmp != int.MaxValue))
+            if ((storedCount != null) && ((int)storedCount != int.MaxValue))
             {
-                counter = ((int)tmp) + 1;
+                counter = ((int)storedCount) + 1;
             }
 
             instructionKey.SetValue("Count", counter, RegistryValueKind.DWord);

@@ -82,8 +82,7 @@ namespace VALTETIA.OfficeSmartTag
                 bool rc = false;
 
                 // enumerate all processes and look for a match against 'OUTLOOK'
-                Process[] all = Process.GetProcesses();
-                foreach (Process p in all)
+                foreach (Process p in Process.GetProcesses())
                 {
                     if (p.ProcessName == Constants.OutlookAssembly)
                     {
@@ -120,15 +119,15 @@ namespace VALTETIA.OfficeSmartTag
                                     "] strongName=[" + asmName.ToString() + "]");
                         }
 
-                        Assembly ass = Assembly.Load(asmName);
+                        Assembly proxyAssembly = Assembly.Load(asmName);
 
-                        if (ass != null)
+                        if (proxyAssembly != null)
                         {
-                            logger.Debug("AddIn - load new Assembly a.Name=[" + ass.GetName().Name +
-                                    "] strongName=[" + ass.GetName() + "]");
+                            logger.Debug("AddIn - load new Assembly a.Name=[" + proxyAssembly.GetName().Name +
+                                    "] strongName=[" + proxyAssembly.GetName() + "]");
                         }
 
-                        Type type = ass.GetType(ProxyClass);
+                        Type type = proxyAssembly.GetType(ProxyClass);
                         addIn = Activator.CreateInstance(type) as IAddInUtilities;
                     }
                     catch (Exception e)
@@ -206,13 +205,13 @@ namespace VALTETIA.OfficeSmartTag
         {
             get
             {
-                ContactNumber num = null;
+                ContactNumber contact = null;
                 // A negative position is not guarded against and will throw from the list.
                 if (calledParty != null && pos < calledParty.Contacts.Count)
                 {
-                    num = calledParty.Contacts[pos];
+                    contact = calledParty.Contacts[pos];
                 }
-                return num;
+                return contact;
             }
         }
 
