@@ -15,14 +15,14 @@ namespace VALTETIA.OfficeAddinInstall
         private const string UserSettingsLocationOffice14 = @"Software\Microsoft\Office\14.0\User Settings";
         private const string UserSettingsLocationOffice15 = @"Software\Microsoft\Office\15.0\User Settings";
 
-        private const string OutlookApplciationPath = @"Software\Microsoft\Office\Outlook\Addins";
+        private const string OutlookApplicationPath = @"Software\Microsoft\Office\Outlook\Addins";
         private const string UserVstoInclusion = @"Software\Microsoft\VSTO\Security\Inclusion\5cd56eae-a758-4d13-a3dc-d5d753459152";
         /// <summary>
         /// The verb prefix (CREATE or DELETE) is the first path segment, so
         /// DeleteSubKeyTree("CREATE") or DeleteSubKeyTree("DELETE") clears a whole branch at once.
         /// </summary>
-        private static string CreateAddinInstruction = string.Format(@"CREATE\{0}\{1}", OutlookApplciationPath, Constants.OutlookAddinName);
-        private static string DeleteAddinInstruction = string.Format(@"DELETE\{0}\{1}", OutlookApplciationPath, Constants.OutlookAddinName);
+        private static string CreateAddinInstruction = string.Format(@"CREATE\{0}\{1}", OutlookApplicationPath, Constants.OutlookAddinName);
+        private static string DeleteAddinInstruction = string.Format(@"DELETE\{0}\{1}", OutlookApplicationPath, Constants.OutlookAddinName);
         private static string[] ManifestTags = new string[] { "Signature", "KeyInfo", "KeyValue" };
         private static string CreateVstoInclusionInstruction = string.Format(@"CREATE\{0}", UserVstoInclusion);
         private static string DeleteVstoInclusionInstruction = string.Format(@"DELETE\{0}", UserVstoInclusion);
@@ -33,7 +33,7 @@ namespace VALTETIA.OfficeAddinInstall
         /// Registers under Office 15, 14 and 12 in turn. The call fails only if all three throw;
         /// partial failures are swallowed.
         /// </summary>
-        public static void Register(string firendlyName, string description, string manifest)
+        public static void Register(string friendlyName, string description, string manifest)
         {
             // Don't fail the install if one version fails
             bool success = false;
@@ -41,21 +41,21 @@ namespace VALTETIA.OfficeAddinInstall
 
             try
             {
-                Register(UserSettingsLocationOffice15, firendlyName, description, manifest);
+                Register(UserSettingsLocationOffice15, friendlyName, description, manifest);
                 success = true;
             }
             catch (Exception ex) { lastFailure = ex; }
 
             try
             {
-                Register(UserSettingsLocationOffice14, firendlyName, description, manifest);
+                Register(UserSettingsLocationOffice14, friendlyName, description, manifest);
                 success = true;
             }
             catch (Exception ex) { lastFailure = ex; }
 
             try
             {
-                Register(UserSettingsLocationOffice12, firendlyName, description, manifest);
+                Register(UserSettingsLocationOffice12, friendlyName, description, manifest);
                 success = true;
             }
             catch (Exception ex) { lastFailure = ex; }
@@ -72,7 +72,7 @@ namespace VALTETIA.OfficeAddinInstall
         /// <summary>
         /// Registers the specified user settings location with the information needed to install and validate a web publised Office add-in.
         /// </summary>
-        private static void Register(string userSettingsLocation, string firendlyName, string description, string manifest)
+        private static void Register(string userSettingsLocation, string friendlyName, string description, string manifest)
         {
             RegistryKey settingsKey = null, instructionKey = null;
 
@@ -107,7 +107,7 @@ namespace VALTETIA.OfficeAddinInstall
                 }
 
                 //Create the Outlook instructions
-                CreateOutlookCreateInstruction(instructionKey, firendlyName, description, manifest);
+                CreateOutlookCreateInstruction(instructionKey, friendlyName, description, manifest);
                 //Increment instruction
                 IncrementCounter(instructionKey);
             }
@@ -228,11 +228,11 @@ namespace VALTETIA.OfficeAddinInstall
 
         #region Create Outlook Registration
 
-        private static void CreateOutlookCreateInstruction(RegistryKey key, string firendlyName, string description, string manifest)
+        private static void CreateOutlookCreateInstruction(RegistryKey key, string friendlyName, string description, string manifest)
         {
             RegistryKey addinInstructionKey = key.CreateSubKey(CreateAddinInstruction);
 
-            addinInstructionKey.SetValue("FriendlyName", firendlyName);
+            addinInstructionKey.SetValue("FriendlyName", friendlyName);
             addinInstructionKey.SetValue("Description", description);
             // 3 is stored as a DWord so the value is written as a number, not as a string.
             addinInstructionKey.SetValue("LoadBehavior", 3, RegistryValueKind.DWord);
