@@ -24,10 +24,10 @@ namespace VALTETIA.OfficeSmartTag
         private static readonly string SmartTagActionKey = @"SOFTWARE\Microsoft\Office\Common\Smart Tag\Actions\{0}";
 
         // The smart tag recogniser key
-        private static readonly string SmartTagReconizerKey = @"SOFTWARE\Microsoft\Office\Common\Smart Tag\Recognizers\{0}";
+        private static readonly string SmartTagRecognizerKey = @"SOFTWARE\Microsoft\Office\Common\Smart Tag\Recognizers\{0}";
 
         // The root key
-        private static readonly string RootCLSIidKey = @"CLSID";
+        private static readonly string RootCLSIdKey = @"CLSID";
 
         // The root key
         private static readonly string RootCLSIidBackSlashKey = @"CLSID\";
@@ -39,7 +39,7 @@ namespace VALTETIA.OfficeSmartTag
         private static readonly string SoftwareCLSIdBackSlashKey = @"Software\Classes\CLSID\";
 
         // Subkey names
-        private static readonly string ImplementdCategoriesKey = @"\Implemented Categories";
+        private static readonly string ImplementedCategoriesKey = @"\Implemented Categories";
         private static readonly string InprocServerKey = @"\InprocServer32";
         private static readonly string ProgIdKey = @"ProgId";
         private static readonly string DotNetImplementedCategoryGuid = @"\{62C8FE65-4EBB-45e7-B440-6E39B2CDBF29}";
@@ -63,7 +63,7 @@ namespace VALTETIA.OfficeSmartTag
             // Set the corresponding smart tag key
             string key = (smartTagType == SmartTagType.Action)
                     ? SmartTagActionKey
-                    : SmartTagReconizerKey;
+                    : SmartTagRecognizerKey;
 
             // Format the key
             string keyName = string.Format(key, smartGuid);
@@ -97,7 +97,7 @@ namespace VALTETIA.OfficeSmartTag
             }
 
             // HKCR\ProgId like VALTETIA.OfficeSmartTagRecogniser or VALTETIA.OfficeSmartTagAction
-            using (RegistryKey target = Registry.ClassesRoot.CreateSubKey(progId + BackSlash + RootCLSIidKey))
+            using (RegistryKey target = Registry.ClassesRoot.CreateSubKey(progId + BackSlash + RootCLSIdKey))
             {
                 target.SetValue(null, guid);
             }
@@ -110,13 +110,13 @@ namespace VALTETIA.OfficeSmartTag
 
             // HKCR\CLSID\{guid}\ImplementedCategories
             using (RegistryKey target = Registry.ClassesRoot.CreateSubKey(RootCLSIidBackSlashKey + guid +
-                    ImplementdCategoriesKey, RegistryKeyPermissionCheck.ReadWriteSubTree))
+                    ImplementedCategoriesKey, RegistryKeyPermissionCheck.ReadWriteSubTree))
             {
             }
 
             // HKCR\CLSID\{guid}\ImplementedCategories\DotNetCategoryGuid
             using (RegistryKey target = Registry.ClassesRoot.CreateSubKey(RootCLSIidBackSlashKey + guid +
-                    ImplementdCategoriesKey + DotNetImplementedCategoryGuid, RegistryKeyPermissionCheck.ReadWriteSubTree))
+                    ImplementedCategoriesKey + DotNetImplementedCategoryGuid, RegistryKeyPermissionCheck.ReadWriteSubTree))
             {
             }
 
@@ -169,12 +169,12 @@ namespace VALTETIA.OfficeSmartTag
 
             // HKLM\SOFTWARE\Classes\CLSID\' + guid + '\Implemented Categories'
             using (Registry.LocalMachine.CreateSubKey(SoftwareCLSIdBackSlashKey + guid +
-                    ImplementdCategoriesKey, RegistryKeyPermissionCheck.ReadWriteSubTree))
+                    ImplementedCategoriesKey, RegistryKeyPermissionCheck.ReadWriteSubTree))
             {
             }
 
             using (Registry.LocalMachine.CreateSubKey(SoftwareCLSIdBackSlashKey + guid +
-                    ImplementdCategoriesKey + DotNetImplementedCategoryGuid))
+                    ImplementedCategoriesKey + DotNetImplementedCategoryGuid))
             {
             }
 
@@ -219,7 +219,7 @@ namespace VALTETIA.OfficeSmartTag
             // Set the corresponding smart tag key
             string key = (smartTagType == SmartTagType.Action)
                     ? SmartTagActionKey
-                    : SmartTagReconizerKey;
+                    : SmartTagRecognizerKey;
 
             // Format the key
             string keyName = string.Format(key, guid);
@@ -237,7 +237,7 @@ namespace VALTETIA.OfficeSmartTag
                 }
             }
 
-            using (RegistryKey clsidRegistryKey = Registry.ClassesRoot.OpenSubKey(RootCLSIidKey, true))
+            using (RegistryKey clsidRegistryKey = Registry.ClassesRoot.OpenSubKey(RootCLSIdKey, true))
             {
                 // The CLSID key is deleted if it exists
                 if (clsidRegistryKey != null)
@@ -246,12 +246,12 @@ namespace VALTETIA.OfficeSmartTag
                 }
             }
 
-            using (RegistryKey sftwareCLSIdRegistryKey = Registry.LocalMachine.OpenSubKey(SoftwareCLSIdKey, true))
+            using (RegistryKey softwareCLSIdRegistryKey = Registry.LocalMachine.OpenSubKey(SoftwareCLSIdKey, true))
             {
                 // The CLSID key is deleted if it exists
-                if (sftwareCLSIdRegistryKey != null)
+                if (softwareCLSIdRegistryKey != null)
                 {
-                    sftwareCLSIdRegistryKey.DeleteSubKeyTree(guid, false);
+                    softwareCLSIdRegistryKey.DeleteSubKeyTree(guid, false);
                 }
             }
 
