@@ -31,7 +31,7 @@ namespace VALTETIA.CommsAIE {
         /// The ID is appended to the path as given, with no escaping.
         /// </summary>
         public string GetPresenceXML(string szPresentityID) {
-            return NetworkUtil.SendHttpGet(HostAddress, "/presence/v1/" + szPresentityID);
+            return NetworkUtil.SendHttpGet(HostAddress, PRESENCE_URL + "/" + szPresentityID);
         }
     }
 }
