@@ -234,7 +234,7 @@ namespace VALTETIA.CommsAIE {
         //
         // we can change the Content_Type default value
         //
-        public static string SendHttpPost(string szURL, string szPostData, string szContentType = "application/xml")
+        public static string SendHttpPost(string szURL, string szPostData, string szContentType = XML_CONTENT_TYPE_VALUE)
         {
             string szGetData = null;
             HttpWebRequest request = CreateWebRequest(szURL, "POST");
@@ -267,7 +267,7 @@ namespace VALTETIA.CommsAIE {
         //
         // we can change the Content_Type default value
         //
-        public static string SendHttpPost(string szURL, string szPostData, out HttpStatusCode statusCode, string[] headers, string szContentType = "application/xml")
+        public static string SendHttpPost(string szURL, string szPostData, out HttpStatusCode statusCode, string[] headers, string szContentType = XML_CONTENT_TYPE_VALUE)
         {
             string szGetData = null;
             statusCode = HttpStatusCode.OK;
@@ -320,7 +320,7 @@ namespace VALTETIA.CommsAIE {
         }
 
         // we can change the Content_Type default value
-        public static string SendHttpPatch(string szUrl, string szPatchData, out HttpStatusCode statusCode, string[] headers, string szContentType = "application/xml")
+        public static string SendHttpPatch(string szUrl, string szPatchData, out HttpStatusCode statusCode, string[] headers, string szContentType = XML_CONTENT_TYPE_VALUE)
         {
             string szGetData = null;
             statusCode = HttpStatusCode.OK;
