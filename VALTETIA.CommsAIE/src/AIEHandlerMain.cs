@@ -73,7 +73,7 @@ namespace VALTETIA.CommsAIE
         /// Reads the body of a failed HTTP request. Returns an empty string when the exception
         /// carries no response.
         /// </summary>
-        public string LogAieErrorResponse(System.Net.WebException wex, string responseType)
+        public string HandleAieErrorResponse(System.Net.WebException wex, string responseType)
         {
             string errorData = string.Empty;
             System.Net.HttpWebResponse webResponse = (System.Net.HttpWebResponse)wex.Response;
