@@ -32,8 +32,8 @@ namespace VALTETIA.CommsAIE
 
         /// <summary>
         /// Returns resp unchanged when szXML is null, empty or cannot be deserialised. Callers pass
-        /// a new object whose constructor presets result to Failed, so a missing or broken reply
-        /// reads as a failure.
+        /// a new object; devices_response and thirdpartycalls_response preset result to Failed, so
+        /// a missing or broken reply reads as a failure (presence_response presets Success).
         /// </summary>
         protected T ResponseFromXML<T>(T resp, string szXML)
         {
