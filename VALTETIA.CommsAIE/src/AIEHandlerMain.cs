@@ -32,8 +32,8 @@ namespace VALTETIA.CommsAIE
 
         /// <summary>
         /// Returns resp unchanged when szXML is null, empty or cannot be deserialised. Callers pass
-        /// a new object whose constructor presets result to Failed, so a missing or broken reply
-        /// reads as a failure.
+        /// a new object; devices_response and thirdpartycalls_response preset result to Failed, so
+        /// a missing or broken reply reads as a failure (presence_response presets Success).
         /// </summary>
         protected T ResponseFromXML<T>(T resp, string szXML)
         {
@@ -73,7 +73,7 @@ namespace VALTETIA.CommsAIE
         /// Reads the body of a failed HTTP request. Returns an empty string when the exception
         /// carries no response.
         /// </summary>
-        public string LogAieErrorResponse(System.Net.WebException wex, string responseType)
+        public string HandleAieErrorResponse(System.Net.WebException wex, string responseType)
         {
             string errorData = string.Empty;
             System.Net.HttpWebResponse webResponse = (System.Net.HttpWebResponse)wex.Response;
