@@ -59,14 +59,12 @@ namespace VALTETIA.CommsDispatcher
 
         public virtual bool MakeCall(string calledParty)
         {
-            bool retValue = MakeRequest(string.Format(UriFormat, FlareUriVerb.call.ToString(), calledParty));
-            return retValue;
+            return MakeRequest(string.Format(UriFormat, FlareUriVerb.call.ToString(), calledParty));
         }
 
         public virtual bool JoinConference(string conferenceUri, string passcode)
         {
-            bool retValue = MakeRequest(string.Format(UriFormat, FlareUriVerb.call.ToString(), string.Format(ConferenceUriFormat, conferenceUri, passcode)));
-            return retValue;
+            return MakeRequest(string.Format(UriFormat, FlareUriVerb.call.ToString(), string.Format(ConferenceUriFormat, conferenceUri, passcode)));
         }
         #endregion
         
