@@ -187,7 +187,7 @@ namespace VALTETIA.CommsDispatcher
             while (ix < passcode.Length)
             {
                 int pauseCount;
-                string dtmfDigit = string.Empty;
+                string dtmfDigits = string.Empty;
 
 		        pauseCount = 0;
                 for (; (ix < passcode.Length) && passcode.Substring(ix, 1).Equals(DtmfPauseIndicator); ix++)
@@ -198,10 +198,10 @@ namespace VALTETIA.CommsDispatcher
                 string nextChar = string.Empty;
                 while ((ix < passcode.Length) && !(nextChar = passcode.Substring(ix,1)).Equals(DtmfPauseIndicator))
                 {
-                    dtmfDigit += nextChar;
+                    dtmfDigits += nextChar;
                     ix++;
 		        }
-                if (!string.IsNullOrEmpty(dtmfDigit))
+                if (!string.IsNullOrEmpty(dtmfDigits))
                 {
                     if (pauseCount > 0)
                     {
@@ -209,8 +209,8 @@ namespace VALTETIA.CommsDispatcher
                         Thread.Sleep((pauseCount * 2) * 1000);
                     }
 
-                    logger.Debug(string.Format("PlayPasscode: playing {0}", dtmfDigit));
-                    thirdpartycalls_response resp = aieCallRequestHandler.GenerateDTMF(callId, dtmfDigit);
+                    logger.Debug(string.Format("PlayPasscode: playing {0}", dtmfDigits));
+                    thirdpartycalls_response resp = aieCallRequestHandler.GenerateDTMF(callId, dtmfDigits);
                     if (resp == null || resp.result != TPC_ResultType.Success)
                     {
                         logger.Error("PlayPasscode failure to play dtmf:"+GetAieErrorMessage(resp));
@@ -218,7 +218,7 @@ namespace VALTETIA.CommsDispatcher
                         // never sent.
                         return false;
                     }
-                    Thread.Sleep(dtmfDigit.Length*DtmfInterval);
+                    Thread.Sleep(dtmfDigits.Length*DtmfInterval);
                 }
             }
 
