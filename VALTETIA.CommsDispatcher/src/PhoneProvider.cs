@@ -126,7 +126,7 @@ namespace VALTETIA.CommsDispatcher
                     {   sw.Close();   }
                 }
                 else
-                {   logger.Error(string.Format("No named pipe to connect to other UC Client instance"));   }
+                {   logger.Error("No named pipe to connect to other UC Client instance");   }
             }
             return retValue;
         }
