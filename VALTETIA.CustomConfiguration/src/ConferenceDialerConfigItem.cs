@@ -70,9 +70,9 @@ namespace VALTETIA.CustomConfiguration
         public void Deserialize(SerializationInfo info)
         {
             // GetString returns null when the stored value is null, and Validate then throws.
-            PasscodeNormalisation = (string ) info.GetString(PasscodeNormalisationKey);
-            HostcodeNormalisation = (string)info.GetString(HostCodeNormalisationKey);
-            PasscodeTokens = (string)info.GetString(PasscodeTokenKey);
+            PasscodeNormalisation = info.GetString(PasscodeNormalisationKey);
+            HostcodeNormalisation = info.GetString(HostCodeNormalisationKey);
+            PasscodeTokens = info.GetString(PasscodeTokenKey);
             Validate();
         }
 
