@@ -28,8 +28,6 @@ namespace VALTETIA.CustomConfiguration
 
         public SfdcConfigItem()
         {
-            // This assignment is redundant; the next line sets all four fields anyway.
-            RedirectUrl = String.Empty;
             ClientId = ClientSecret = RedirectUrl = LoginUrl = String.Empty; 
         }
 
