@@ -39,11 +39,11 @@ namespace VALTETIA.CustomConfiguration
             configuration = new Hashtable();
         }
 
-        public void AddItem<TConfigurationItem>(TConfigurationItem i)
+        public void AddItem<TConfigurationItem>(TConfigurationItem configurationItem)
             where TConfigurationItem : class, ISerializedConfigurationItem, new()
         {
             SerializedConfigurationItem<TConfigurationItem> item =
-                new SerializedConfigurationItem<TConfigurationItem>(i);
+                new SerializedConfigurationItem<TConfigurationItem>(configurationItem);
 
             // Creates the container on first use of a type; later items of that type are appended
             // and duplicates are kept.
@@ -59,12 +59,12 @@ namespace VALTETIA.CustomConfiguration
         /// Copies every stored item of this type from an existing reader; a null reader adds
         /// nothing.
         /// </summary>
-        public void AddList<TConfigurationItem>(ConfigurationReader cr)
+        public void AddList<TConfigurationItem>(ConfigurationReader reader)
             where TConfigurationItem : class, ISerializedConfigurationItem, new()
         {
-            if (cr != null)
+            if (reader != null)
             {
-                foreach (TConfigurationItem item in cr.GetItemList<TConfigurationItem>())
+                foreach (TConfigurationItem item in reader.GetItemList<TConfigurationItem>())
                 {
                     AddItem<TConfigurationItem>(item);
                 }
@@ -75,12 +75,12 @@ namespace VALTETIA.CustomConfiguration
         /// Copies the single stored item of this type; nothing is added when the reader is null or
         /// holds zero or several.
         /// </summary>
-        public void AddItem<TConfigurationItem>(ConfigurationReader cr)
+        public void AddItem<TConfigurationItem>(ConfigurationReader reader)
             where TConfigurationItem : class, ISerializedConfigurationItem, new()
         {
-            if (cr != null)
+            if (reader != null)
             {
-                TConfigurationItem item = cr.GetItem<TConfigurationItem>();
+                TConfigurationItem item = reader.GetItem<TConfigurationItem>();
                 if (item != null)
                 {
                     AddItem<TConfigurationItem>(item);
@@ -101,9 +101,9 @@ namespace VALTETIA.CustomConfiguration
                 {
                     ResourceWriter resource = new ResourceWriter(stream);
 
-                    foreach (DictionaryEntry enumerator in configuration)
+                    foreach (DictionaryEntry entry in configuration)
                     {
-                        resource.AddResource(enumerator.Key as String, enumerator.Value);
+                        resource.AddResource(entry.Key as String, entry.Value);
                     }
 
                     // Generate writes the resource table; entries added before it are kept only in
@@ -124,9 +124,9 @@ namespace VALTETIA.CustomConfiguration
         {
             ResourceWriter resource = new ResourceWriter(memory);
 
-            foreach (DictionaryEntry enumerator in configuration)
+            foreach (DictionaryEntry entry in configuration)
             {
-                resource.AddResource(enumerator.Key as String, enumerator.Value);
+                resource.AddResource(entry.Key as String, entry.Value);
             }
 
             resource.Generate();
