@@ -223,8 +223,7 @@ namespace VALTETIA.CustomConfiguration
         {
             configuration = new Hashtable();
 
-            String configFileUpdateLocksID = ConfigurationLock.ConfigFileUpdateLock;
-            ConfigurationLock.PerformLockedAction(configFileUpdateLocksID, delegate()
+            ConfigurationLock.PerformLockedAction(ConfigurationLock.ConfigFileUpdateLock, delegate()
             {
                 LoadResource(new ResourceReader(filename));
             });

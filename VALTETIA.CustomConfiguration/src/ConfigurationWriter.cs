@@ -90,10 +90,9 @@ namespace VALTETIA.CustomConfiguration
 
         public void CreateResource(String filename)
         {
-            String configFileUpdateLocksID = ConfigurationLock.ConfigFileUpdateLock;
             // Holds the same machine-wide mutex as the file-reading ConfigurationReader for the
             // whole write.
-            ConfigurationLock.PerformLockedAction(configFileUpdateLocksID, delegate()
+            ConfigurationLock.PerformLockedAction(ConfigurationLock.ConfigFileUpdateLock, delegate()
             {
                 // The file is closed by its own using block, as the writer's Close would generate
                 // again after a failed Generate and leave the file open.
