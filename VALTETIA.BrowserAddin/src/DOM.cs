@@ -73,15 +73,15 @@ namespace VALTETIA.BrowserAddin
 			try
 			{
 				IntPtr ptrHtmlDocument = Marshal.GetIUnknownForObject(webBrowser.Document);
-				IntPtr ptrHtmlDocument2;
-				Guid IDD_HTMLDocument2 = new Guid("{3050F648-98B5-11CF-BB82-00AA00BDCE0B}");
-				Marshal.QueryInterface(ptrHtmlDocument, ref IDD_HTMLDocument2, out ptrHtmlDocument2);
+				IntPtr ptrMarkupContainer;
+				Guid IID_IMarkupContainer2 = new Guid("{3050F648-98B5-11CF-BB82-00AA00BDCE0B}");
+				Marshal.QueryInterface(ptrHtmlDocument, ref IID_IMarkupContainer2, out ptrMarkupContainer);
 
-				object myDoc = Marshal.GetObjectForIUnknown(ptrHtmlDocument2);
+				object container = Marshal.GetObjectForIUnknown(ptrMarkupContainer);
 				Marshal.Release(ptrHtmlDocument);
-				Marshal.Release(ptrHtmlDocument2);
+				Marshal.Release(ptrMarkupContainer);
 
-				markupContainer = (IMarkupContainer2)myDoc;
+				markupContainer = (IMarkupContainer2)container;
 				markupContainer.RegisterForDirtyRange(this, out cookie);
 			}
 			catch (Exception ex)
