@@ -130,7 +130,7 @@ namespace VALTETIA.BrowserAddin
 					/* There is only one element with changed (possibly new) nodes */
 					if ((startElement == endElement) || (endElement == null))
 					{
-						if ((BlockedElement(startElement as IHTMLDOMNode) == false) || (startElement.tagName == "avayaelement"))
+						if ((BlockedElement(startElement as IHTMLDOMNode) == false) || (startElement.tagName == Constants.MatchedElementTag))
 							parentElement = startElement;
 					}
 					else if (startElement is IHTMLHeadElement == true)
