@@ -239,27 +239,27 @@ namespace VALTETIA.BrowserAddin
 				//find max zindex so our menu doesn't get clipped
 				try
 				{
-					foreach (IHTMLElement2 all in document.all)
+					foreach (IHTMLElement2 element in document.all)
 					{
-						int zi = 0;
-						IHTMLCurrentStyle curStyle = all.currentStyle;
+						int elementZIndex = 0;
+						IHTMLCurrentStyle curStyle = element.currentStyle;
 						if ((curStyle != null) && (curStyle.zIndex != null) && (curStyle.zIndex is int))
 						{
-							zi = (int)curStyle.zIndex;
+							elementZIndex = (int)curStyle.zIndex;
 						}
 						else
 						{
-							IHTMLElement elm = all as IHTMLElement;
+							IHTMLElement elm = element as IHTMLElement;
 							if (elm != null)
 							{
 								if (elm.style != null)
 								{
 									if ((elm.style.zIndex != null) && (elm.style.zIndex is int))
-										zi = (int)elm.style.zIndex;
+										elementZIndex = (int)elm.style.zIndex;
 								}
 							}
 						}
-						zindex = Math.Max(zindex, zi);
+						zindex = Math.Max(zindex, elementZIndex);
 					}
 				}
 				catch (Exception e)
