@@ -285,17 +285,17 @@ namespace VALTETIA.BrowserAddin
 			{
 				IHTMLElement elm = ((HtmlEventProxy)sender).HTMLElement as IHTMLElement;
 				IHTMLEventObj evt = document.parentWindow.@event;
-				string CallElement = (string)elm.getAttribute(Constants.CallElementAttr, 0);
+				string callElement = (string)elm.getAttribute(Constants.CallElementAttr, 0);
 
-				if (!string.IsNullOrEmpty(CallElement))
+				if (!string.IsNullOrEmpty(callElement))
 				{
 					try
 					{
-						document.parentWindow.execScript(JavaScript.ShowMenu(CallElement, zindex + 100), Constants.ScriptType);
-						IHTMLElement CallButton = document.getElementById(Constants.CallButtonID);
-						if (CallButton != null)
+						document.parentWindow.execScript(JavaScript.ShowMenu(callElement, zindex + 100), Constants.ScriptType);
+						IHTMLElement callButton = document.getElementById(Constants.CallButtonID);
+						if (callButton != null)
 						{
-							HtmlEventProxy.Create("onclick", CallButton, CallButtonClickHandler);
+							HtmlEventProxy.Create("onclick", callButton, CallButtonClickHandler);
 						}
 					}
 					catch (System.UnauthorizedAccessException ex)
@@ -316,9 +316,9 @@ namespace VALTETIA.BrowserAddin
 			{
 				IHTMLElement elm = ((HtmlEventProxy)sender).HTMLElement as IHTMLElement;
 				IHTMLEventObj evt = document.parentWindow.@event;
-				string CallElement = (string)elm.getAttribute(Constants.CallElementAttr, 0);
+				string callElement = (string)elm.getAttribute(Constants.CallElementAttr, 0);
 
-				CommsDispatcher.Dispatcher.MakeCallAsync(CallElement);
+				CommsDispatcher.Dispatcher.MakeCallAsync(callElement);
 			}
 			catch (Exception ce)
 			{
