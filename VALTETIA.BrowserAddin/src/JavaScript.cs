@@ -62,7 +62,7 @@ namespace VALTETIA.BrowserAddin
                         {
                             try
                             {
-                                using (StreamReader sr = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("VALTETIA.BrowserAddin.Content.aceMode.js")))
+                                using (StreamReader sr = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(Constants.ACEJavaScript)))
                                 {
                                     script = sr.ReadToEnd();
                                     sr.Close();
@@ -97,7 +97,7 @@ namespace VALTETIA.BrowserAddin
             string callButtonHtml = string.Format(VALTETIA.Languages.Properties.Resources.callButton, encodedCallElement).Replace("'", "&#39;");
             
             /* Get the button html */
-            string btn = string.Format(ButtonFormat, "galdeviaCallButton", "GaldeviaCallElement", encodedCallElement, ConfigurationManager.Instance.IEVersion > 7 ? CallButtonImage : string.Empty, callButtonHtml);
+            string btn = string.Format(ButtonFormat, Constants.CallButtonID, Constants.CallElementAttr, encodedCallElement, ConfigurationManager.Instance.IEVersion > 7 ? CallButtonImage : string.Empty, callButtonHtml);
 
             /* Format the whole menu */
             string menu = string.Format(MenuFormat, btn);
