@@ -88,8 +88,6 @@ namespace VALTETIA.BrowserAddin
         /// </summary>
         public static string ShowMenu(string callElement, int z)
         {
-            string script = string.Empty;
-
             /* Encode the page text for use inside the markup and the script string literal */
             string encodedCallElement = EncodeForMarkup(callElement);
 
@@ -103,9 +101,7 @@ namespace VALTETIA.BrowserAddin
             string menu = string.Format(MenuFormat, btn);
 
             /* Get the script. */
-            script = string.Format( ShowMenuScriptFormat, menu,  z);
-
-            return script;
+            return string.Format(ShowMenuScriptFormat, menu, z);
         }
 
         /// <summary>
