@@ -56,7 +56,7 @@ namespace VALTETIA.BrowserAddin
                 // stays null, so callers get null and the next access retries.
                 if (script == null)
                 {
-                    lock (instLock)
+                    lock (scriptLock)
                     {
                         if (script == null)
                         {
@@ -81,7 +81,7 @@ namespace VALTETIA.BrowserAddin
             }
         }
 
-        private static object instLock = new object();
+        private static object scriptLock = new object();
 
         /// <summary>
         /// Gets the JavaScript to show the call to action menu for the given call element.
