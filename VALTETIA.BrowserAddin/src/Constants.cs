@@ -15,7 +15,7 @@ namespace VALTETIA.BrowserAddin
 				"svg", "datalist", "command"});
 
 		public static readonly List<string> ExcludedIds = new List<string>(
-			new string[] {"WzTtDiV", "WzTiTl", "WzTiTlTb", "WzTiTlI", "WzClOsE", "WzBoDy", "WzBoDyI", "WzTtShDwB", "WzTtShDwR", "WzTtIfRm", "galdeviaCallButton"});
+			new string[] {"WzTtDiV", "WzTiTl", "WzTiTlTb", "WzTiTlI", "WzClOsE", "WzBoDy", "WzBoDyI", "WzTtShDwB", "WzTtShDwR", "WzTtIfRm", CallButtonID});
 
 		public static readonly List<string> BlockedPages = new List<string>(new string[]
 		    {
