@@ -125,8 +125,8 @@ namespace VALTETIA.BrowserAddin
 			{
 				using (RegistryKey ieKey = Registry.LocalMachine.OpenSubKey(InternetExplorerKey))
 				{
-					string valstr = (string)ieKey.GetValue("Version");
-					return (uint)(uint.Parse(valstr.Split('.')[0]));
+					string version = (string)ieKey.GetValue("Version");
+					return uint.Parse(version.Split('.')[0]);
 				}
 			}
 		}
