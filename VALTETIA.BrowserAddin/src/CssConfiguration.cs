@@ -33,7 +33,6 @@ namespace VALTETIA.BrowserAddin
         /// <param name="key"></param>
         public CssConfiguration(RegistryKey key)
         {
-            string registryPath = string.Empty;
             if (null == key)
             {
                 throw new ArgumentNullException("Regisry key cannot be null.");
@@ -42,15 +41,13 @@ namespace VALTETIA.BrowserAddin
             // background defaults to Empty, but a missing foreground defaults to blue.
             String bgColor =
                 (string) key.GetValue(CssRegistryElements.bgColor.ToString(), "Empty");
-            registryPath = bgColor;
             // Int32.Parse throws FormatException for any other text, and the string cast fails if
             // the value is not a string.
-            BackgroundColor = bgColor.Equals("Empty") ? Color.Empty : Color.FromArgb(Int32.Parse(registryPath));
+            BackgroundColor = bgColor.Equals("Empty") ? Color.Empty : Color.FromArgb(Int32.Parse(bgColor));
 
             String fgColor =
                 (string) key.GetValue(CssRegistryElements.fgColor.ToString(), Color.Blue.ToArgb().ToString());
-            registryPath = fgColor;
-            ForegroundColor = fgColor.Equals("Empty") ? Color.Empty : Color.FromArgb(Int32.Parse(registryPath));
+            ForegroundColor = fgColor.Equals("Empty") ? Color.Empty : Color.FromArgb(Int32.Parse(fgColor));
         }
 
         /// <summary>
