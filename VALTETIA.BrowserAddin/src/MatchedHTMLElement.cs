@@ -33,11 +33,7 @@ namespace VALTETIA.BrowserAddin
 
 		public static bool UpdateNode(WebPage page, HTMLDocument document, IHTMLDOMTextNode node)
 		{
-			bool retVal = false;
-
-			retVal = UpdateNode(node.data, page, document, (IHTMLDOMNode)node);
-
-			return retVal;
+			return UpdateNode(node.data, page, document, (IHTMLDOMNode)node);
 		}
 
 		private static bool UpdateNode(string searchText, WebPage page, HTMLDocument document, IHTMLDOMNode node)
