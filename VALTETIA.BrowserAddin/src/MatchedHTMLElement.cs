@@ -119,7 +119,7 @@ namespace VALTETIA.BrowserAddin
 					IHTMLDOMNode spanNode = (IHTMLDOMNode)document.createElement(Constants.MatchedElementTag);
 					IHTMLDOMNode inputNode = (IHTMLDOMNode)elm;
 
-					SavedStyle ss = new SavedStyle(((IHTMLElement)elm).style);
+					SavedStyle savedStyle = new SavedStyle(((IHTMLElement)elm).style);
 
 					inputNode.parentNode.insertBefore(spanNode, inputNode);
 					inputNode.parentNode.removeChild(inputNode);
@@ -130,7 +130,7 @@ namespace VALTETIA.BrowserAddin
 
 					HtmlEventProxy.Create("onchange", elm, delegate(object sender, EventArgs e)
 									{
-										InputChangedHandler(sender, page, ss, css);
+										InputChangedHandler(sender, page, savedStyle, css);
 									});
 
 					retVal = true;
