@@ -20,11 +20,10 @@ namespace VALTETIA.BrowserAddin
 
         public override String ToString()
         {
-            String cfg  = "Toolbar Config:" + Environment.NewLine +
+            return "Toolbar Config:" + Environment.NewLine +
                          " Url: " + (Url == null ? "null" : Url) + Environment.NewLine +
                          " Iso: " + Iso + Environment.NewLine +
                          " Def Iso: " + DefaultIso + Environment.NewLine;
-            return cfg;
         }
     }
 }
