@@ -97,7 +97,7 @@ namespace VALTETIA.BrowserAddin
         {
             if (selectorForm.DialogResult == DialogResult.OK)
             {
-                FireOverrideIsoClick(selectorForm.SelectedCounty);
+                FireOverrideIsoClick(selectorForm.SelectedCountry);
             }
         }
 

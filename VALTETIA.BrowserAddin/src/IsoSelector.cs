@@ -9,7 +9,7 @@ namespace VALTETIA.BrowserAddin
 {
     /// <summary>
     /// Country picker for the page locale: lists every country with its flag. OK closes it with
-    /// DialogResult.OK and the chosen country in SelectedCounty.
+    /// DialogResult.OK and the chosen country in SelectedCountry.
     /// </summary>
     public class IsoSelector : Form
     {
@@ -23,7 +23,7 @@ namespace VALTETIA.BrowserAddin
         /// <summary>
         /// The chosen country, null when none is selected.
         /// </summary>
-        public CountryName SelectedCounty
+        public CountryName SelectedCountry
         {
             get
             {
@@ -106,7 +106,7 @@ namespace VALTETIA.BrowserAddin
 
         private void OnOkButtonClick(object sender, EventArgs e)
         {
-            if (SelectedCounty != null)
+            if (SelectedCountry != null)
             {
                 DialogResult = DialogResult.OK;
                 Close();
