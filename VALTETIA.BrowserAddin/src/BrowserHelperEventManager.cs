@@ -54,13 +54,13 @@ namespace VALTETIA.BrowserAddin
 
             try
             {
-                ExplorerWindow w = (ExplorerWindow)explorerWindows[windowId]; 
-                if (w == null) {
-                    w = new ExplorerWindow();
-                    explorerWindows[windowId] = w;
+                ExplorerWindow window = (ExplorerWindow)explorerWindows[windowId]; 
+                if (window == null) {
+                    window = new ExplorerWindow();
+                    explorerWindows[windowId] = window;
                 }
 
-                w.HelperUpdated += eventHandler;
+                window.HelperUpdated += eventHandler;
             }
             finally
             {
@@ -80,13 +80,13 @@ namespace VALTETIA.BrowserAddin
             lockSlim.EnterReadLock();
             try
             {
-                ExplorerWindow w = (ExplorerWindow)explorerWindows[element.WindowId];
+                ExplorerWindow window = (ExplorerWindow)explorerWindows[element.WindowId];
                     
                 // Updates from helpers not registered under their window are ignored, and
                 // ActiveHelper keeps its previous value.
-                if (w != null && w.Helpers.Contains(element.Id)) {
+                if (window != null && window.Helpers.Contains(element.Id)) {
                
-                    ActiveHelper = w.FireHelperUpdated(element);
+                    ActiveHelper = window.FireHelperUpdated(element);
                 }
 
             }
@@ -102,14 +102,14 @@ namespace VALTETIA.BrowserAddin
 
             try
             {
-                ExplorerWindow w = (ExplorerWindow)explorerWindows[element.WindowId];
+                ExplorerWindow window = (ExplorerWindow)explorerWindows[element.WindowId];
                     
-                if (w == null) {
-                    w = new ExplorerWindow();
-                    explorerWindows[element.WindowId] = w;
+                if (window == null) {
+                    window = new ExplorerWindow();
+                    explorerWindows[element.WindowId] = window;
                 }
                 // Registering the same id again replaces the stored element and adds no duplicate.
-                w.Helpers[element.Id] = element;
+                window.Helpers[element.Id] = element;
             }
             finally
             {
@@ -123,15 +123,15 @@ namespace VALTETIA.BrowserAddin
 
             try
             {
-                ExplorerWindow w = (ExplorerWindow)explorerWindows[element.WindowId];
+                ExplorerWindow window = (ExplorerWindow)explorerWindows[element.WindowId];
                 
                 // An unknown window or id does nothing.
-                if (w != null && w.Helpers.Contains(element.Id))
+                if (window != null && window.Helpers.Contains(element.Id))
                 {
-                    w.Helpers.Remove(element.Id);
+                    window.Helpers.Remove(element.Id);
                     // Removing an empty window also discards its HelperUpdated subscribers, so a
                     // later Register for that id starts with none.
-                    if (w.Helpers.Count == 0) {
+                    if (window.Helpers.Count == 0) {
                         explorerWindows.Remove(element.WindowId);
                     }
                 }
