@@ -50,7 +50,7 @@ namespace VALTETIA.BrowserAddin
         private bool enabled = false; // This flag indicates whether the browser compatability is enabled by user preferences. 
         private CssConfiguration css;
 
-        #region IElement implementation
+        #region BrowserHelperElement implementation
         internal override int WindowId
         {
             get
@@ -97,7 +97,7 @@ namespace VALTETIA.BrowserAddin
                 return string.Empty;
             }
         }
-        #endregion IElement implementation
+        #endregion BrowserHelperElement implementation
 
         /// <summary>
         /// Constructor of the AddinBho class.
