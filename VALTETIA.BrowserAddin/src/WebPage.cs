@@ -55,17 +55,17 @@ namespace VALTETIA.BrowserAddin
             get
             {
                 // Built lazily. A code that isn't two letters, isn't a known country or has no
-                // positive calling code gives a rule with an empty passcode.
+                // positive calling code gives a rule with an empty calling code.
                 if (defaultCountryRule == null)
                 {
-                    String passcode = String.Empty;
+                    String callingCode = String.Empty;
                     if (isoCode.Length == 2 && (CountryNames.Instance.IsoToName(isoCode) != null))
                     {
                         Int16 cc = IsoUtilities.IsoToCallingCode(isoCode);
-                        passcode = cc > 0 ? cc.ToString() : String.Empty;
+                        callingCode = cc > 0 ? cc.ToString() : String.Empty;
                     }
 
-                    defaultCountryRule = new CountryRule(passcode);
+                    defaultCountryRule = new CountryRule(callingCode);
                 }
 
                 return defaultCountryRule;
