@@ -135,7 +135,7 @@ namespace VALTETIA.BrowserAddin
         {
             // A disabled button shows the unknown flag. An enabled one whose ISO has no resource
             // gets no image.
-            Bitmap bm = enabled ? Resources.ResourceManager.GetObject(iso) as Bitmap : Resources.unknown;
+            Bitmap flag = enabled ? Resources.ResourceManager.GetObject(iso) as Bitmap : Resources.unknown;
 
             String defIsoTip = IsoTip(defIso);
             defaultIsoMenuItem.ToolTipText = defIsoTip;
@@ -144,7 +144,7 @@ namespace VALTETIA.BrowserAddin
                 new CountryName(defIso, 
                     String.Format(VALTETIA.Languages.Properties.Resources.menuDefaultPageLocaleFormat, defIsoTip));
 
-            toolstripDropDownButton.Image = bm;
+            toolstripDropDownButton.Image = flag;
             toolstripDropDownButton.ToolTipText = IsoTip(iso);
             toolstripDropDownButton.Enabled = enabled;
         }
