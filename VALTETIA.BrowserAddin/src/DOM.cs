@@ -73,15 +73,15 @@ namespace VALTETIA.BrowserAddin
 			try
 			{
 				IntPtr ptrHtmlDocument = Marshal.GetIUnknownForObject(webBrowser.Document);
-				IntPtr ptrHtmlDocument2;
-				Guid IDD_HTMLDocument2 = new Guid("{3050F648-98B5-11CF-BB82-00AA00BDCE0B}");
-				Marshal.QueryInterface(ptrHtmlDocument, ref IDD_HTMLDocument2, out ptrHtmlDocument2);
+				IntPtr ptrMarkupContainer;
+				Guid IID_IMarkupContainer2 = new Guid("{3050F648-98B5-11CF-BB82-00AA00BDCE0B}");
+				Marshal.QueryInterface(ptrHtmlDocument, ref IID_IMarkupContainer2, out ptrMarkupContainer);
 
-				object myDoc = Marshal.GetObjectForIUnknown(ptrHtmlDocument2);
+				object container = Marshal.GetObjectForIUnknown(ptrMarkupContainer);
 				Marshal.Release(ptrHtmlDocument);
-				Marshal.Release(ptrHtmlDocument2);
+				Marshal.Release(ptrMarkupContainer);
 
-				markupContainer = (IMarkupContainer2)myDoc;
+				markupContainer = (IMarkupContainer2)container;
 				markupContainer.RegisterForDirtyRange(this, out cookie);
 			}
 			catch (Exception ex)
@@ -130,7 +130,7 @@ namespace VALTETIA.BrowserAddin
 					/* There is only one element with changed (possibly new) nodes */
 					if ((startElement == endElement) || (endElement == null))
 					{
-						if ((BlockedElement(startElement as IHTMLDOMNode) == false) || (startElement.tagName == "avayaelement"))
+						if ((BlockedElement(startElement as IHTMLDOMNode) == false) || (startElement.tagName == Constants.MatchedElementTag))
 							parentElement = startElement;
 					}
 					else if (startElement is IHTMLHeadElement == true)
@@ -239,27 +239,27 @@ namespace VALTETIA.BrowserAddin
 				//find max zindex so our menu doesn't get clipped
 				try
 				{
-					foreach (IHTMLElement2 all in document.all)
+					foreach (IHTMLElement2 element in document.all)
 					{
-						int zi = 0;
-						IHTMLCurrentStyle curStyle = all.currentStyle;
+						int elementZIndex = 0;
+						IHTMLCurrentStyle curStyle = element.currentStyle;
 						if ((curStyle != null) && (curStyle.zIndex != null) && (curStyle.zIndex is int))
 						{
-							zi = (int)curStyle.zIndex;
+							elementZIndex = (int)curStyle.zIndex;
 						}
 						else
 						{
-							IHTMLElement elm = all as IHTMLElement;
+							IHTMLElement elm = element as IHTMLElement;
 							if (elm != null)
 							{
 								if (elm.style != null)
 								{
 									if ((elm.style.zIndex != null) && (elm.style.zIndex is int))
-										zi = (int)elm.style.zIndex;
+										elementZIndex = (int)elm.style.zIndex;
 								}
 							}
 						}
-						zindex = Math.Max(zindex, zi);
+						zindex = Math.Max(zindex, elementZIndex);
 					}
 				}
 				catch (Exception e)
@@ -285,17 +285,17 @@ namespace VALTETIA.BrowserAddin
 			{
 				IHTMLElement elm = ((HtmlEventProxy)sender).HTMLElement as IHTMLElement;
 				IHTMLEventObj evt = document.parentWindow.@event;
-				string CallElement = (string)elm.getAttribute(Constants.CallElementAttr, 0);
+				string callElement = (string)elm.getAttribute(Constants.CallElementAttr, 0);
 
-				if (!string.IsNullOrEmpty(CallElement))
+				if (!string.IsNullOrEmpty(callElement))
 				{
 					try
 					{
-						document.parentWindow.execScript(JavaScript.ShowMenu(CallElement, zindex + 100), Constants.ScriptType);
-						IHTMLElement CallButton = document.getElementById(Constants.CallButtonID);
-						if (CallButton != null)
+						document.parentWindow.execScript(JavaScript.ShowMenu(callElement, zindex + 100), Constants.ScriptType);
+						IHTMLElement callButton = document.getElementById(Constants.CallButtonID);
+						if (callButton != null)
 						{
-							HtmlEventProxy.Create("onclick", CallButton, CallButtonClickHandler);
+							HtmlEventProxy.Create("onclick", callButton, CallButtonClickHandler);
 						}
 					}
 					catch (System.UnauthorizedAccessException ex)
@@ -316,9 +316,9 @@ namespace VALTETIA.BrowserAddin
 			{
 				IHTMLElement elm = ((HtmlEventProxy)sender).HTMLElement as IHTMLElement;
 				IHTMLEventObj evt = document.parentWindow.@event;
-				string CallElement = (string)elm.getAttribute(Constants.CallElementAttr, 0);
+				string callElement = (string)elm.getAttribute(Constants.CallElementAttr, 0);
 
-				CommsDispatcher.Dispatcher.MakeCallAsync(CallElement);
+				CommsDispatcher.Dispatcher.MakeCallAsync(callElement);
 			}
 			catch (Exception ce)
 			{

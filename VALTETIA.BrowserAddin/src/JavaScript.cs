@@ -56,13 +56,13 @@ namespace VALTETIA.BrowserAddin
                 // stays null, so callers get null and the next access retries.
                 if (script == null)
                 {
-                    lock (instLock)
+                    lock (scriptLock)
                     {
                         if (script == null)
                         {
                             try
                             {
-                                using (StreamReader sr = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("VALTETIA.BrowserAddin.Content.aceMode.js")))
+                                using (StreamReader sr = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(Constants.ACEJavaScript)))
                                 {
                                     script = sr.ReadToEnd();
                                     sr.Close();
@@ -81,15 +81,13 @@ namespace VALTETIA.BrowserAddin
             }
         }
 
-        private static object instLock = new object();
+        private static object scriptLock = new object();
 
         /// <summary>
         /// Gets the JavaScript to show the call to action menu for the given call element.
         /// </summary>
         public static string ShowMenu(string callElement, int z)
         {
-            string script = string.Empty;
-
             /* Encode the page text for use inside the markup and the script string literal */
             string encodedCallElement = EncodeForMarkup(callElement);
 
@@ -97,15 +95,13 @@ namespace VALTETIA.BrowserAddin
             string callButtonHtml = string.Format(VALTETIA.Languages.Properties.Resources.callButton, encodedCallElement).Replace("'", "&#39;");
             
             /* Get the button html */
-            string btn = string.Format(ButtonFormat, "galdeviaCallButton", "GaldeviaCallElement", encodedCallElement, ConfigurationManager.Instance.IEVersion > 7 ? CallButtonImage : string.Empty, callButtonHtml);
+            string btn = string.Format(ButtonFormat, Constants.CallButtonID, Constants.CallElementAttr, encodedCallElement, ConfigurationManager.Instance.IEVersion > 7 ? CallButtonImage : string.Empty, callButtonHtml);
 
             /* Format the whole menu */
             string menu = string.Format(MenuFormat, btn);
 
             /* Get the script. */
-            script = string.Format( ShowMenuScriptFormat, menu,  z);
-
-            return script;
+            return string.Format(ShowMenuScriptFormat, menu, z);
         }
 
         /// <summary>

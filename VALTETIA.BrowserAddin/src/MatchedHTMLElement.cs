@@ -33,11 +33,7 @@ namespace VALTETIA.BrowserAddin
 
 		public static bool UpdateNode(WebPage page, HTMLDocument document, IHTMLDOMTextNode node)
 		{
-			bool retVal = false;
-
-			retVal = UpdateNode(node.data, page, document, (IHTMLDOMNode)node);
-
-			return retVal;
+			return UpdateNode(node.data, page, document, (IHTMLDOMNode)node);
 		}
 
 		private static bool UpdateNode(string searchText, WebPage page, HTMLDocument document, IHTMLDOMNode node)
@@ -123,7 +119,7 @@ namespace VALTETIA.BrowserAddin
 					IHTMLDOMNode spanNode = (IHTMLDOMNode)document.createElement(Constants.MatchedElementTag);
 					IHTMLDOMNode inputNode = (IHTMLDOMNode)elm;
 
-					SavedStyle ss = new SavedStyle(((IHTMLElement)elm).style);
+					SavedStyle savedStyle = new SavedStyle(((IHTMLElement)elm).style);
 
 					inputNode.parentNode.insertBefore(spanNode, inputNode);
 					inputNode.parentNode.removeChild(inputNode);
@@ -134,7 +130,7 @@ namespace VALTETIA.BrowserAddin
 
 					HtmlEventProxy.Create("onchange", elm, delegate(object sender, EventArgs e)
 									{
-										InputChangedHandler(sender, page, ss, css);
+										InputChangedHandler(sender, page, savedStyle, css);
 									});
 
 					retVal = true;
