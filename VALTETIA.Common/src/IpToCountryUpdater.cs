@@ -281,7 +281,7 @@ namespace VALTETIA.Common
                         var csvTemp = Path.Combine(UpdateFolder, Guid.NewGuid().ToString());
 
                     // generate a smaller file of content and write it 
-                    Galdevia.Collaboration.DataGenerators.IpToCountyGenerator.GenerateDataFile(csv, csvTemp);
+                    IpToCountryGenerator.GenerateDataFile(csv, csvTemp);
 
                     // all good
                     status = true;
