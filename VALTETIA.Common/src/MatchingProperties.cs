@@ -7,32 +7,6 @@ namespace VALTETIA.Common
 {
     public class MatchingProperties
     {
-        private static readonly String StartOfPatternMatch =
-                @"(" +
-                @"(?<head>^|[^\$\£\w])";
-
-        private static readonly String EndOfPatternMatch =
-                @"(" +
-                @"(?<country>\({0,1}\+[0-9]{1,3}\){0,1}){0,1}" +
-                @"(?<seperator>\s{0,1}[/\.\-]{0,1}\s{0,1})" +
-                @"(?<code>\([0-9]{0,6}\)){0,1}" +
-                @"(?<body>\s{0,1}[/\.\-0-9\s\(\)]*[0-9]{1,15})" +
-                @")" +
-                @"(?<tail>[^@\$\£\w]|$)" +
-                @")";
-
-        private static readonly String GeneralEmailMatch =
-                @"((?<email>" +
-                @"[a-zA-Z0-9_\-\.][-\w]*(?:\.[-\w]+)*@\w[-\w]*(?:\.[-\w]+){1,9}" +
-                @"))";
-
-        private static readonly String GeneralPasscodeMatchPrefix =
-                @"((?i)\b";
-
-        private static readonly String GeneralPasscodeMatch =
-                @"([^\w0-9#\*]*)" +
-                @"(?<passcode>[0-9#\*\s]+))";
-
         public bool this[ValidationTest test]
         {
             get { return ((_validationTests & (UInt32)test) == (UInt32)test); }
@@ -74,17 +48,17 @@ namespace VALTETIA.Common
             this.SearchForPasscode = passcode && !String.IsNullOrEmpty(passcodeTokens);
             this.Locale = locale;
 
-            this.MatchPattern = MatchPattern +
-                StartOfPatternMatch + "(?:" + BuildCustomMatchingPattern(locale.CustomPatternMatchingRules) + EndOfPatternMatch + ")";
+            this.MatchPattern =
+                MatchingPatterns.HeadPattern + "(?:" + BuildCustomMatchingPattern(locale.CustomPatternMatchingRules) + MatchingPatterns.NumberMatchPattern + MatchingPatterns.TailPattern + ")";
 
             if (SearchForEmail)
             {
-                this.MatchPattern += @"|" + GeneralEmailMatch;
+                this.MatchPattern += @"|" + MatchingPatterns.EmailMatchPattern;
             }
 
             if (SearchForPasscode)
             {
-                this.MatchPattern += @"|" + GeneralPasscodeMatchPrefix + passcodeTokens + GeneralPasscodeMatch;
+                this.MatchPattern += @"|" + MatchingPatterns.PasscodeHeadPattern + passcodeTokens + MatchingPatterns.PasscodeTailPattern;
             }
 
             this.MinDigits = DefaultMinDigits;
@@ -126,7 +100,7 @@ namespace VALTETIA.Common
 
             if (!String.IsNullOrEmpty(combined))
             {
-                output = String.Format(@"((?:\s*)(?:\b)(?<custom>{0})(?:\b))", combined) + @"|";
+                output = String.Format(MatchingPatterns.CustomMatchPatternFormat, combined) + @"|";
             }
 
             return output;
