@@ -23,32 +23,31 @@ namespace VALTETIA.Common
         {
             get 
             {
-                short counrtyCode = IsoUtilities.IsoToCallingCode(IsoUtilities.DesktopIsoCode);
+                short callingCode = IsoUtilities.IsoToCallingCode(IsoUtilities.DesktopIsoCode);
                 // A negative result means the ISO code was not in the table.
-                if (counrtyCode <= 0)
+                if (callingCode <= 0)
                 {
                     return string.Empty;
                 }
-                return counrtyCode.ToString();
+                return callingCode.ToString();
             }
         }
 
         public static short IsoToCallingCode(string iso)
         {
-            short counrtyCode = -1;
+            short callingCode = -1;
 
             if (!String.IsNullOrEmpty(iso))
             {
-                const string dataFileLocation = "VALTETIA.Common.Data.UrlData.dat";
                 BinaryReader reader = new BinaryReader(
-                    Assembly.GetExecutingAssembly().GetManifestResourceStream(dataFileLocation));
+                    Assembly.GetExecutingAssembly().GetManifestResourceStream(DataFiles.UrlData));
 
                 // Layout: first half holds 2-char ISO codes, second half the 2-byte codes; the
                 // range is given in entries, as Length/4.
-                counrtyCode = IsoToCallingCode(reader, iso, 0, reader.BaseStream.Length / 4);
+                callingCode = IsoToCallingCode(reader, iso, 0, reader.BaseStream.Length / 4);
                 reader.Close();
             }
-            return counrtyCode;
+            return callingCode;
         }
 
         private static short IsoToCallingCode(BinaryReader br, string iso, long low, long high)
