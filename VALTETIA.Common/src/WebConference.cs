@@ -6,8 +6,8 @@ namespace VALTETIA.Common
     public static class WebConference
     {
         static Regex urlMatchingExpression = 
-            new Regex(@"\b(([\w-]+://?|www[.])[^\s()<>]+(?:\([\w\d]+\)|([^\s\p{P}]|/)))",RegexOptions.Compiled);
-        private const String UrilMatchingPattern =
+            new Regex(UrlMatchingPattern,RegexOptions.Compiled);
+        private const String UrlMatchingPattern =
             @"\b(([\w-]+://?|www[.])[^\s()<>]+(?:\([\w\d]+\)|([^\s\p{P}]|/)))";
 
         public static String FindUrl( this String text ) 
