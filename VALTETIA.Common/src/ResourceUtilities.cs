@@ -21,7 +21,7 @@ namespace VALTETIA.Common
         /// </summary>
         public static ArrayList FillListWithEnum<T>(T enumT)
         {
-            ArrayList refurnValue = new ArrayList();
+            ArrayList returnValue = new ArrayList();
 
             if (enumT == null)
             {
@@ -31,9 +31,9 @@ namespace VALTETIA.Common
             foreach (T tVal in Enum.GetValues(typeof(T)))
             {
                 // Enum.ToObject and the cast to Enum throw at run time when T is not an enum type.
-                refurnValue.Add(ResourceUtilities.GetEnumDescription((Enum)Enum.ToObject(typeof(T), tVal)));
+                returnValue.Add(ResourceUtilities.GetEnumDescription((Enum)Enum.ToObject(typeof(T), tVal)));
             }
-            return refurnValue;
+            return returnValue;
             
         }
     }
