@@ -28,17 +28,17 @@ namespace VALTETIA.Common
 
                 // CreateSubKey opens the key or creates it, so just reading this limit leaves an
                 // empty key behind on first use.
-                using (RegistryKey localMachineKey = Registry.CurrentUser.CreateSubKey(CollaborationRegistryRoot))
+                using (RegistryKey collaborationKey = Registry.CurrentUser.CreateSubKey(CollaborationRegistryRoot))
                 {
-                    using (RegistryKey blueJeansKey = localMachineKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.ConferenceDetails.ToString()))
+                    using (RegistryKey conferenceDetailsKey = collaborationKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.ConferenceDetails.ToString()))
                     {
-                        uint tmp = returnValue;
+                        uint parsedValue = returnValue;
                         // The default is passed in as text, so a missing value parses back to 10.
                         // A value that is not a valid uint, such as "-1", also keeps the default.
                         // The cast requires the value to be stored as a string.
-                        if (uint.TryParse((string)blueJeansKey.GetValue(ConferenceConfigurationRegistryElement.MaxNumberOfBridges.ToString(), returnValue.ToString()), out tmp))
+                        if (uint.TryParse((string)conferenceDetailsKey.GetValue(ConferenceConfigurationRegistryElement.MaxNumberOfBridges.ToString(), returnValue.ToString()), out parsedValue))
                         {
-                            returnValue = tmp;
+                            returnValue = parsedValue;
                         }
                     }
                 }
@@ -53,15 +53,15 @@ namespace VALTETIA.Common
             {
                 uint returnValue = DefaultMaxNumberOfAccessNumbers;
 
-                using (RegistryKey localMachineKey = Registry.CurrentUser.CreateSubKey(CollaborationRegistryRoot))
+                using (RegistryKey collaborationKey = Registry.CurrentUser.CreateSubKey(CollaborationRegistryRoot))
                 {
-                    using (RegistryKey blueJeansKey = localMachineKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.ConferenceDetails.ToString()))
+                    using (RegistryKey conferenceDetailsKey = collaborationKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.ConferenceDetails.ToString()))
                     {
-                        uint tmp = returnValue;
+                        uint parsedValue = returnValue;
                         // Same lookup as MaxNumberOfBridges, with a default of 20.
-                        if (uint.TryParse((string)blueJeansKey.GetValue(ConferenceConfigurationRegistryElement.MaxNumberOfAccessNumbers.ToString(), returnValue.ToString()), out tmp))
+                        if (uint.TryParse((string)conferenceDetailsKey.GetValue(ConferenceConfigurationRegistryElement.MaxNumberOfAccessNumbers.ToString(), returnValue.ToString()), out parsedValue))
                         {
-                            returnValue = tmp;
+                            returnValue = parsedValue;
                         }
                     }
                 }
@@ -118,9 +118,9 @@ namespace VALTETIA.Common
             // the limits, which open and close this key, are read before the key is held open.
             uint maxBridges = MaxNumberOfBridges, maxAccessNumbers = MaxNumberOfAccessNumbers;
 
-            using (RegistryKey localMachineKey = Registry.CurrentUser.CreateSubKey(CollaborationRegistryRoot))
+            using (RegistryKey collaborationKey = Registry.CurrentUser.CreateSubKey(CollaborationRegistryRoot))
             {
-                using (RegistryKey conferenceDetailsKey = localMachineKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.ConferenceDetails.ToString()))
+                using (RegistryKey conferenceDetailsKey = collaborationKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.ConferenceDetails.ToString()))
                 {
                     retValue = LoadFromRegistry(conferenceDetailsKey, maxBridges, maxAccessNumbers);
                 }
@@ -197,9 +197,9 @@ namespace VALTETIA.Common
 
         public void PersistData()
         {
-            using (RegistryKey localMachineKey = Registry.CurrentUser.CreateSubKey(CollaborationRegistryRoot))
+            using (RegistryKey collaborationKey = Registry.CurrentUser.CreateSubKey(CollaborationRegistryRoot))
             {
-                using (RegistryKey conferenceDetailsKey = localMachineKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.ConferenceDetails.ToString()))
+                using (RegistryKey conferenceDetailsKey = collaborationKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.ConferenceDetails.ToString()))
                 {
                     PersistData(conferenceDetailsKey);
                 }
