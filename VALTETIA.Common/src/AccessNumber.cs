@@ -22,19 +22,19 @@ namespace VALTETIA.Common
         #region Load And Save
         public static AccessNumber LoadFromRegistry(RegistryKey key)
         {
-            AccessNumber number = null;
+            AccessNumber accessNumber = null;
 
             if (key == null) { throw (new System.ArgumentNullException("key")); }
 
             // read the configuration
             string description = (string)key.GetValue(AccessNumberRegistryElement.Description.ToString(), String.Empty);
-            string num = (string)key.GetValue(AccessNumberRegistryElement.Number.ToString(), String.Empty);
+            string number = (string)key.GetValue(AccessNumberRegistryElement.Number.ToString(), String.Empty);
 
-            if (!String.IsNullOrEmpty(num)) { 
-                number = new AccessNumber(num, description); 
+            if (!String.IsNullOrEmpty(number)) { 
+                accessNumber = new AccessNumber(number, description); 
             }
  
-            return number;
+            return accessNumber;
         }
 
         public void PersistData(RegistryKey key) 
