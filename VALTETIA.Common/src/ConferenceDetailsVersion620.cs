@@ -17,7 +17,7 @@ namespace VALTETIA.Common
         private ConferenceDetailsVersion620(String passCode, List<AccessNumber> conferenceBridges, String webCollaborationUrl = null, String hostCode = null, String hostWebCollaborationUrl = null)
         {
             if (String.IsNullOrEmpty(passCode)) { throw new ArgumentNullException("passcode"); }
-            if (conferenceBridges == null || conferenceBridges.Count <= 0) { throw new ArgumentNullException("conferenceDevices"); }            
+            if (conferenceBridges == null || conferenceBridges.Count <= 0) { throw new ArgumentNullException("conferenceBridges"); }            
 
             PassCode = passCode;
             ConferenceBridges = conferenceBridges;
