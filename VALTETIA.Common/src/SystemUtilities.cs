@@ -95,7 +95,7 @@ namespace VALTETIA.Common
             if (Environment.OSVersion.Version.Major >= 6)
             {
                 uint result = SystemUtilities.UnsafeNativeMethods.IEGetWriteableFolderPath(ref clsidFolderID, ref folder);
-                if (result != 0)
+                if (result != S_OK)
                 {
                     folder = string.Empty;
                 }
@@ -136,14 +136,14 @@ namespace VALTETIA.Common
         public static string FormatMutexId(string id)
         {
             // The Global\ prefix shares the mutex across sessions.
-            string mutexFormat = @"Global\" + id;
+            string mutexName = @"Global\" + id;
             if (SystemUtilities.IsProtectedMode())
             {
                 // Under Protected Mode the name is kept per user instead, with domain and user
                 // name added to the id.
-                mutexFormat = id + @"." + Environment.UserDomainName + @"." + Environment.UserName;
+                mutexName = id + @"." + Environment.UserDomainName + @"." + Environment.UserName;
             }
-            return mutexFormat;
+            return mutexName;
         }
     }
 }
