@@ -136,7 +136,7 @@ namespace VALTETIA.Common
             {
                 if(destFile != null)
                 {
-                    ((IDisposable)destFile).Dispose();
+                    destFile.Dispose();
                 }
             }
         }
