@@ -278,10 +278,10 @@ namespace VALTETIA.Common
                     using (FileStream csv = new FileStream(extractedFile, FileMode.Open))
                     {
                         // and our output file name is ...
-                        var csvTemp = Path.Combine(UpdateFolder, Guid.NewGuid().ToString());
+                        var dataFile = Path.Combine(UpdateFolder, Guid.NewGuid().ToString());
 
                     // generate a smaller file of content and write it 
-                    IpToCountryGenerator.GenerateDataFile(csv, csvTemp);
+                    IpToCountryGenerator.GenerateDataFile(csv, dataFile);
 
                     // all good
                     status = true;
