@@ -9,10 +9,10 @@ namespace VALTETIA.Common
         private MatchingProperties matchingProperties;
         private Match match;
 
-        private MatchedElement(Match m, MatchingProperties p)
+        private MatchedElement(Match match, MatchingProperties properties)
         {
-            match = m;
-            matchingProperties = p;
+            this.match = match;
+            matchingProperties = properties;
         }
 
         /// <summary>
@@ -69,18 +69,18 @@ namespace VALTETIA.Common
         {
             if (CustomMatch)
             {
-                Group customGroup = match.Groups["custom"];
+                Group customGroup = match.Groups[MatchingPatterns.CustomGroupName];
                 Length = customGroup.Length;
                 Index = customGroup.Index;
             }
             else if (!Email && !Passcode)
             {
-                // Example: match "tel: -555 1234" with head "tel:" gives x = 4 + 2 = 6, so Index
-                // moves past the head and " -".
+                // Example: match "tel: -555 1234" with head "tel:" gives numberOffset = 4 + 2 = 6,
+                // so Index moves past the head and " -".
                 string matchResult = this.match.ToString().Substring(HeadResult.Length);
-                int x = HeadResult.Length + (matchResult.Length - CleanNumber(matchResult).Length);
-                Index = match.Index + x;
-                Length = match.Length - (TailResult.Length + x);
+                int numberOffset = HeadResult.Length + (matchResult.Length - CleanNumber(matchResult).Length);
+                Index = match.Index + numberOffset;
+                Length = match.Length - (TailResult.Length + numberOffset);
             }
             else
             {
@@ -241,8 +241,7 @@ namespace VALTETIA.Common
         {
             get
             {
-                string result = match.Groups["custom"].Value;
-                return result;
+                return match.Groups[MatchingPatterns.CustomGroupName].Value;
             }
         }
         private bool CustomMatch { get { return !String.IsNullOrEmpty(this.CustomMatchResult); } }
@@ -266,11 +265,11 @@ namespace VALTETIA.Common
                 Match match = regex.Match(num);
                 if (match.Success)
                 {
-                    string spc = match.Result("${special}");
-                    string cleanedNum = Regex.Replace(spc, @"[^\d]", String.Empty);
+                    string special = match.Result("${special}");
+                    string cleanedNum = Regex.Replace(special, @"[^\d]", String.Empty);
                     // Match.Result returns "${special}" as is when the rule has no such group,
                     // which is counted as no match.
-                    result = !spc.Equals("${special}") && cleanedNum.Length > 0;
+                    result = !special.Equals("${special}") && cleanedNum.Length > 0;
                 }
             }
             return result;
@@ -521,8 +520,8 @@ namespace VALTETIA.Common
                                         SetMatchData();
                                         Length = savedLength;
                                         string headtail = match.ToString().Substring(HeadResult.Length);
-                                        int x = HeadResult.Length + (headtail.Length - CleanNumber(headtail).Length);
-                                        Index = Index + savedIndex - x;
+                                        int numberOffset = HeadResult.Length + (headtail.Length - CleanNumber(headtail).Length);
+                                        Index = Index + savedIndex - numberOffset;
                                         result = true;
                                     }
                                 }
