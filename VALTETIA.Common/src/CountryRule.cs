@@ -110,13 +110,13 @@ namespace VALTETIA.Common
                     // may itself contain colons.
                     string[] delimited = read.Split(delimit, 2);
 
-                    string xprefix = delimited[0];
-                    string xrule = delimited[1];
+                    string recordPrefix = delimited[0];
+                    string recordRule = delimited[1];
 
-                    if (!string.IsNullOrEmpty(xprefix) && !string.IsNullOrEmpty(xrule))
+                    if (!string.IsNullOrEmpty(recordPrefix) && !string.IsNullOrEmpty(recordRule))
                     {
-                        rule = xrule;
-                        prefix = xprefix;
+                        rule = recordRule;
+                        prefix = recordPrefix;
                         code = search;
                         valid = true;
                     }
