@@ -61,10 +61,8 @@ namespace VALTETIA.Common
 
         public static String PasscodeTokenForRegex(String customTokens)
         {
-            String tokens = String.Format(PasscodeTokensFormat,
+            return String.Format(PasscodeTokensFormat,
                 DefaultPasscodeTokens, String.IsNullOrEmpty(customTokens) ? String.Empty : @"|" + Regex.Escape(customTokens).Replace(ConferenceDialerTokenSeparator, PasscodeTokenDelimiter));
-
-            return tokens;
         }
 
         public static String NormalisePasscode(String passcode, String customnormalisation = null)
