@@ -58,12 +58,12 @@ namespace VALTETIA.OutlookAddinCommon
         /// This is built once, in the static initializer, so it uses the language active when the
         /// type first loads.
         /// </summary>
-        private static readonly string NoDevicesButton = string.Format("<button id=\"DisabledButtton\" label=\"{0}\" enabled=\"false\" getImage=\"GetMakeCallMenuImage\" />", Resources.menuNoDevices);
+        private static readonly string NoDevicesButton = string.Format(DisabledButtonFormat, Resources.menuNoDevices);
 
         /// <summary>
         /// Format for a simple disabled button.
         /// </summary>
-        private const string DisabledButtonForamt = "<button id=\"DisabledButtton\" label=\"{0}\" enabled=\"false\" getImage=\"GetMakeCallMenuImage\" />";
+        private const string DisabledButtonFormat = "<button id=\"DisabledButtton\" label=\"{0}\" enabled=\"false\" getImage=\"GetMakeCallMenuImage\" />";
 
         /// <summary>
         /// Format for a menu or button separator in the dynamic menus.
