@@ -105,17 +105,17 @@ namespace VALTETIA.OutlookAddinCommon
         /// <summary>
         /// Cleans up any outstanding resources for this inspector as it is closing.
         /// </summary>
-        /// <param name="i"></param>
-        public void Clean(Outlook.Inspector i)
+        /// <param name="inspector"></param>
+        public void Clean(Outlook.Inspector inspector)
         {
             // Invalidate here assumes OnRibbonLoad has already set the ribbon. If it has not, this
             // throws before the task and conference entries are removed.
             ribbon.Invalidate();
-            taskManager.Remove(i);
+            taskManager.Remove(inspector);
             // Contains is checked first, but Hashtable.Remove on a missing key does nothing
             // anyway.
-            if (conferenceItems.Contains(i)) {
-                conferenceItems.Remove(i);
+            if (conferenceItems.Contains(inspector)) {
+                conferenceItems.Remove(inspector);
             }
         }
 
@@ -354,8 +354,7 @@ namespace VALTETIA.OutlookAddinCommon
         /// <returns></returns>
         public string GetCallContactLabel(Office.IRibbonControl control)
         {
-            string contact = Resources.ribbonCallContact;
-            return contact;
+            return Resources.ribbonCallContact;
         }
 
         /// <summary>
@@ -405,9 +404,7 @@ namespace VALTETIA.OutlookAddinCommon
         /// <returns></returns>
         public bool IsJoinConferenceEnabled(Office.IRibbonControl control)
         {
-            bool enabled = false;
-            enabled = GetConferenceItemFromControl(control) != null ? true : false;
-            return enabled;
+            return GetConferenceItemFromControl(control) != null;
         }
 
         /// <summary>
@@ -612,7 +609,7 @@ namespace VALTETIA.OutlookAddinCommon
             bool enabled = false;
             // Details can be added only while the location is empty. Once a bridge has been
             // written into the location, the next ribbon refresh turns this off.
-            if (ai != null && ai != null && string.IsNullOrEmpty(ai.Location))
+            if (ai != null && string.IsNullOrEmpty(ai.Location))
             {
                 // Only an appointment whose MAPI boolean property reads false gets this far; a
                 // missing property, true, or any other type leaves the button disabled.
