@@ -16,7 +16,7 @@ namespace VALTETIA.OutlookAddinCommon
         private System.Windows.Forms.Button btCancel;
         private System.Windows.Forms.ErrorProvider confBridgeError;
         private System.Windows.Forms.ToolTip bridgeToolTip;
-        private Common.AccessNumber conferenceBridge;
+        private Common.AccessNumber accessNumber;
 
         /// <summary>
         /// Clean up any resources being used.

@@ -29,18 +29,18 @@ namespace VALTETIA.OutlookAddinCommon
             btOk.Enabled = false;
         }
 
-        public AccessNumber ConferenceBridge
+        public AccessNumber AccessNumber
         {
-            get { return conferenceBridge; }
+            get { return accessNumber; }
             set 
             {
                 // A null value is ignored and the previous bridge is kept. Setting the text boxes
                 // raises TextChanged, so validation and the OK state refresh.
                 if (value != null)
                 {
-                    conferenceBridge = value;
-                    tbDescription.Text = conferenceBridge.Description;
-                    tbNumber.Text = conferenceBridge.Number.CleanNumber();
+                    accessNumber = value;
+                    tbDescription.Text = accessNumber.Description;
+                    tbNumber.Text = accessNumber.Number.CleanNumber();
                 }
             }
         }
@@ -83,18 +83,18 @@ namespace VALTETIA.OutlookAddinCommon
             confBridgeError.SetError(tbNumber, string.Empty);
             if (!string.IsNullOrEmpty(tbNumber.Text))
             {
-                string num = Regex.Replace(tbNumber.Text, @"\s+", string.Empty);
-                if (!string.IsNullOrEmpty(num))
+                string number = Regex.Replace(tbNumber.Text, @"\s+", string.Empty);
+                if (!string.IsNullOrEmpty(number))
                 {
-                    if (num.StartsWith("+"))
+                    if (number.StartsWith("+"))
                     {
-                        num = num.Substring(1);
+                        number = number.Substring(1);
                     }
-                    if (!string.IsNullOrEmpty(Regex.Replace(num, @"[\d]", string.Empty)))
+                    if (!string.IsNullOrEmpty(Regex.Replace(number, @"[\d]", string.Empty)))
                     {
                         confBridgeError.SetError(tbNumber, Languages.Properties.Resources.errorInvalidCharsInNumber);
                     }
-                    else if (num.Length >= 4 && num.Length <= 20)
+                    else if (number.Length >= 4 && number.Length <= 20)
                     {
                         isValid = true;
                         confBridgeError.SetError(tbNumber, string.Empty);
@@ -121,11 +121,11 @@ namespace VALTETIA.OutlookAddinCommon
         /// </summary>
         private void OnOkClick(object sender, EventArgs e)
         {
-            string num = tbNumber.Text;
+            string number = tbNumber.Text;
             OutlookLocale locale = new OutlookLocale();
             MatchingProperties newProperties = new MatchingProperties(locale, false, false);
             newProperties[MatchingProperties.ValidationTest.allowPostalCodes] = false;
-            List<MatchedElement> elements = MatchedElement.FindElements(num, newProperties);
+            List<MatchedElement> elements = MatchedElement.FindElements(number, newProperties);
             // This retry runs only when nothing matched and the locale is not already "1". Several
             // matches do not trigger it.
             if (elements.Count == 0 && locale.CountryCode != "1")
@@ -134,7 +134,7 @@ namespace VALTETIA.OutlookAddinCommon
                 locale = new OutlookLocale("1");
                 newProperties = new MatchingProperties(locale, false, false);
                 newProperties[MatchingProperties.ValidationTest.allowPostalCodes] = false;
-                elements = MatchedElement.FindElements(num, newProperties);
+                elements = MatchedElement.FindElements(number, newProperties);
             }
             
             if (elements.Count == 1)
@@ -142,20 +142,20 @@ namespace VALTETIA.OutlookAddinCommon
                 // The "tel:" prefix is stripped before comparing. The user is only asked to accept
                 // the normalised form when the cleaned numbers differ.
                 string normalisedNum = elements[0].CallElement.Replace("tel:",string.Empty);
-                if (normalisedNum.CleanNumber() != num.CleanNumber())
+                if (normalisedNum.CleanNumber() != number.CleanNumber())
                 {
                     DialogResult result = System.Windows.Forms.MessageBox.Show(
                         string.Format(Languages.Properties.Resources.promptReplaceNumber, 
-                        num, normalisedNum), 
+                        number, normalisedNum), 
                         Languages.Properties.Resources.titleConferenceBridge,
                         MessageBoxButtons.YesNo, 
                         MessageBoxIcon.Question);
                     if (result == System.Windows.Forms.DialogResult.Yes)
                     {
-                        num = normalisedNum;
+                        number = normalisedNum;
                     }
                 }
-                conferenceBridge = new AccessNumber(num.CleanNumber(), tbDescription.Text);
+                accessNumber = new AccessNumber(number.CleanNumber(), tbDescription.Text);
                 // DialogResult is set before Close so a ShowDialog caller reads OK.
                 DialogResult = DialogResult.OK;
                 Close();
@@ -163,14 +163,14 @@ namespace VALTETIA.OutlookAddinCommon
             else
             {
                 DialogResult result = System.Windows.Forms.MessageBox.Show(
-                    string.Format(Languages.Properties.Resources.propmptNotaValidNumber, num), 
+                    string.Format(Languages.Properties.Resources.propmptNotaValidNumber, number), 
                     Languages.Properties.Resources.titleConferenceBridge, 
                     MessageBoxButtons.YesNo, 
                     MessageBoxIcon.Question);
                 if (result == System.Windows.Forms.DialogResult.Yes)
                 {
                     DialogResult = System.Windows.Forms.DialogResult.OK;
-                    conferenceBridge = new AccessNumber(num.CleanNumber(), tbDescription.Text);
+                    accessNumber = new AccessNumber(number.CleanNumber(), tbDescription.Text);
                     Close();
                 }
             }

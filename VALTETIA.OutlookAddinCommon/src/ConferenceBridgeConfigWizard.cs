@@ -193,19 +193,19 @@ namespace VALTETIA.OutlookAddinCommon
         {
             using (AccessNumberForm form = new AccessNumberForm())
             {
-                form.ConferenceBridge = number;
+                form.AccessNumber = number;
                 if (form.ShowDialog(this) == DialogResult.OK)
                 {
                     if (number != null)
                     {
                         ListViewItem item = lvAccessNumbers.SelectedItems[0];
-                        item.Tag = form.ConferenceBridge;
-                        item.SubItems[0].Text = form.ConferenceBridge.Number;
-                        item.SubItems[1].Text = form.ConferenceBridge.Description;
+                        item.Tag = form.AccessNumber;
+                        item.SubItems[0].Text = form.AccessNumber.Number;
+                        item.SubItems[1].Text = form.AccessNumber.Description;
                     }
                     else
                     {
-                        AddAccessNumber(form.ConferenceBridge);
+                        AddAccessNumber(form.AccessNumber);
                     }
                 }
             }
