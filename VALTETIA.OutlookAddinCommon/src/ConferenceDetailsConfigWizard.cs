@@ -120,9 +120,9 @@ namespace VALTETIA.OutlookAddinCommon
             get
             {
                 bool hasRun = false;
-                using (var collavaya = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Galdevia\\Collaboration"))
+                using (var collaborationKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Galdevia\\Collaboration"))
                 {
-                    using (var regKey = collavaya.CreateSubKey(ApplicationData.CollaborationRegistryElement.Helper.ToString()))
+                    using (var regKey = collaborationKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.Helper.ToString()))
                     {
                         // The value is stored as the text "True" or "False". A missing or
                         // unparseable value reads as false.
@@ -136,9 +136,9 @@ namespace VALTETIA.OutlookAddinCommon
             {
                 // CreateSubKey opens the key, or creates it if it is missing, so the first write
                 // needs no setup.
-                using (var collavaya = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Galdevia\\Collaboration"))
+                using (var collaborationKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Galdevia\\Collaboration"))
                 {
-                    using (var regKey = collavaya.CreateSubKey(ApplicationData.CollaborationRegistryElement.Helper.ToString()))
+                    using (var regKey = collaborationKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.Helper.ToString()))
                     {
                         regKey.SetValue(HasRun, value.ToString());
                     }
@@ -375,9 +375,9 @@ namespace VALTETIA.OutlookAddinCommon
                     var bridge = item.Tag as ConferenceBridge;
                     // The bridge editor is created only to read IsValid and is disposed straight
                     // away. Rows that fail are shown in red.
-                    using (var cbw = new ConferenceBridgeConfigWizard(bridge))
+                    using (var bridgeWizard = new ConferenceBridgeConfigWizard(bridge))
                     {
-                        if (!cbw.IsValid)
+                        if (!bridgeWizard.IsValid)
                         {
                             item.ForeColor = Color.Red;
                             isValid = false;
@@ -636,8 +636,7 @@ namespace VALTETIA.OutlookAddinCommon
             }
             if (!e.Cancelled)
             {
-                ConferenceConfiguration confDetails = null;
-                confDetails = e.Result as ConferenceConfiguration;
+                ConferenceConfiguration confDetails = e.Result as ConferenceConfiguration;
                 // The UI update is queued onto the form's thread rather than run inline.
                 var invoker = new MethodInvoker(() =>
                 {
