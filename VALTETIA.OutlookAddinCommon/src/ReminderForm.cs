@@ -398,7 +398,7 @@ namespace VALTETIA.OutlookAddinCommon
             }
         }
 
-        private void OnActionButtonCick(object sender, EventArgs e)
+        private void OnActionButtonClick(object sender, EventArgs e)
         {
             if (sender != null && sender is SplitButton)
             {
@@ -486,21 +486,21 @@ namespace VALTETIA.OutlookAddinCommon
             MethodInvoker showForm = new MethodInvoker(() =>
                 {
                     // Create a basic shallow copy of the reminder collection for us to operate on using just the visible items.
-                    var tmpReminders = new List<Microsoft.Office.Interop.Outlook.Reminder>();
+                    var visibleReminders = new List<Microsoft.Office.Interop.Outlook.Reminder>();
                     // Only visible reminders are kept. The list holds the same reminder objects as
                     // the collection, not copies.
-                    foreach (Microsoft.Office.Interop.Outlook.Reminder tmpReminder in reminderCollection)
+                    foreach (Microsoft.Office.Interop.Outlook.Reminder reminder in reminderCollection)
                     {
-                        if (tmpReminder.IsVisible)
+                        if (reminder.IsVisible)
                         {
-                            tmpReminders.Add(tmpReminder);
+                            visibleReminders.Add(reminder);
                         }
                     }
 
                     // The form is shown before the list is rebuilt. If no reminder is visible, the
                     // Reminders setter calls Close, so the window never stays open empty.
                     ShowInactiveTopmost(this);
-                    this.Reminders = tmpReminders;
+                    this.Reminders = visibleReminders;
                 });
 
             // Make sure the handle has been created before calling invoke.
@@ -753,7 +753,7 @@ namespace VALTETIA.OutlookAddinCommon
             this.btAction.TabIndex = 2;
             this.btAction.UseVisualStyleBackColor = true;
             this.btAction.Visible = false;
-            this.btAction.Click += new System.EventHandler(this.OnActionButtonCick);
+            this.btAction.Click += new System.EventHandler(this.OnActionButtonClick);
             // 
             // ReminderForm
             // 
@@ -796,9 +796,9 @@ namespace VALTETIA.OutlookAddinCommon
             /// </summary>
             public long SnoozeTime { get; private set; }
 
-            public SnoozeElement(string disp, TimeSpan snoozeTime)
+            public SnoozeElement(string display, TimeSpan snoozeTime)
             {
-                this.Display = disp;
+                this.Display = display;
                 // Stored as whole minutes, e.g. the half-day entry gives 720 and two weeks gives
                 // 20160. Every entry in the table is a whole number of minutes, so rounding never
                 // changes a value.
