@@ -308,9 +308,9 @@ namespace VALTETIA.OutlookAddinCommon
                 // When the mail has a flag request, that text becomes the action line and
                 // TaskSubject becomes the subject. Otherwise TaskSubject is the action line and
                 // the mail subject is the subject.
-                String ical = (String.IsNullOrEmpty(mail.FlagRequest)) ? mail.TaskSubject : mail.FlagRequest;
+                String action = (String.IsNullOrEmpty(mail.FlagRequest)) ? mail.TaskSubject : mail.FlagRequest;
                 Subject = (String.IsNullOrEmpty(mail.FlagRequest)) ? mail.Subject : mail.TaskSubject;
-                Details = String.Format(Language.formatTaskAction, ical, deadline.ToString("f"));
+                Details = String.Format(Language.formatTaskAction, action, deadline.ToString("f"));
                 DueSubItem = SubItems.Add(DueInTime(deadline));
 
                 // Calling a contact is offered only when an addin is supplied and it resolves at
