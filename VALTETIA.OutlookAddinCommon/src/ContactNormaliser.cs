@@ -20,18 +20,18 @@ namespace VALTETIA.OutlookAddinCommon
         /// Shared by every call; the class is static, so one logger serves all contacts.
         /// </summary>
         private static ILog logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
-        private static Hashtable cultureIsoCodes;
+        private static Hashtable countryCallingCodes;
         #endregion
 
         #region Constructor        
         /// <summary>
-        /// Create ISO code mapping.
+        /// Create the country calling code mapping.
         /// </summary>
         static ContactNormaliser()
         {
             // Keys are lower-cased country display names and values are calling codes, so a
             // contact's free-text country can pick a dialling rule.
-            cultureIsoCodes = new Hashtable();
+            countryCallingCodes = new Hashtable();
             foreach (CultureInfo ci in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
             {
                 // Rebuilt from the name with user overrides off, so the region reflects the
@@ -49,14 +49,14 @@ namespace VALTETIA.OutlookAddinCommon
                 String countryName = ri.DisplayName.ToLower();
                 // Several cultures share a region, for example many Spanish cultures; only the
                 // first one seen for a display name is kept.
-                if (!cultureIsoCodes.ContainsKey(countryName))
+                if (!countryCallingCodes.ContainsKey(countryName))
                 {
                     // Regions without a known calling code come back as -1 and are left out of the
                     // table.
                     short code = IsoUtilities.IsoToCallingCode(ri.TwoLetterISORegionName.ToLower());
                     if (code != -1)
                     {
-                        cultureIsoCodes.Add(countryName, code);
+                        countryCallingCodes.Add(countryName, code);
                     }
                 }
             }
@@ -68,12 +68,12 @@ namespace VALTETIA.OutlookAddinCommon
         /// Falls back to the desktop code when the country is empty or unknown; the lookup ignores
         /// case because keys were stored lower-cased.
         /// </summary>
-        private static String GetLocale(String countryName)
+        private static String GetCountryCode(String countryName)
         {
             String result = IsoUtilities.DesktopCountryCode;
-            if (!String.IsNullOrEmpty(countryName) && ContactNormaliser.cultureIsoCodes.ContainsKey(countryName.ToLower()))
+            if (!String.IsNullOrEmpty(countryName) && ContactNormaliser.countryCallingCodes.ContainsKey(countryName.ToLower()))
             {
-                result = ContactNormaliser.cultureIsoCodes[countryName.ToLower()].ToString();
+                result = ContactNormaliser.countryCallingCodes[countryName.ToLower()].ToString();
             }
             return result;
         }
@@ -88,7 +88,7 @@ namespace VALTETIA.OutlookAddinCommon
 
             if (!String.IsNullOrEmpty(number))
             {
-                CountryRule rule = new CountryRule(GetLocale(country));
+                CountryRule rule = new CountryRule(GetCountryCode(country));
                 MatchingProperties matchingProperties = new MatchingProperties(new ContactLocale(rule), false, false);
                 // Strict validation is off so partly formatted contact numbers can still match.
                 matchingProperties[MatchingProperties.ValidationTest.Strict] = false;
