@@ -30,16 +30,16 @@ namespace VALTETIA.OutlookAddinCommon
         /// The lists are static, so every ContactLocale instance returns the same shared list.
         /// Rules added through one instance are visible through all of them.
         /// </summary>
-        static List<IRangeMatchingRule> range = new List<IRangeMatchingRule>();
+        static List<IRangeMatchingRule> customRangeMatchingRules = new List<IRangeMatchingRule>();
         public System.Collections.Generic.List<VALTETIA.Common.IRangeMatchingRule> CustomRangeMatchingRules
         {
-            get { return range; }
+            get { return customRangeMatchingRules; }
         }
 
-        static List<IPatternMatchingRule> pattern = new List<IPatternMatchingRule>();
+        static List<IPatternMatchingRule> customPatternMatchingRules = new List<IPatternMatchingRule>();
         public System.Collections.Generic.List<VALTETIA.Common.IPatternMatchingRule> CustomPatternMatchingRules
         {
-            get { return pattern; }
+            get { return customPatternMatchingRules; }
         }
 
         /// <summary>
