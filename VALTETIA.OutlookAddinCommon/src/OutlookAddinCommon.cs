@@ -329,10 +329,10 @@ namespace VALTETIA.OutlookAddinCommon
                 {
                     if (outlookAddin!= null)
                     {
-                        var items = outlookAddin.Application.GetNamespace("MAPI");
-                        var folder = items.GetDefaultFolder(Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderContacts);
+                        var mapiNamespace = outlookAddin.Application.GetNamespace("MAPI");
+                        var folder = mapiNamespace.GetDefaultFolder(Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderContacts);
 
-                        Recipient recip = items.CreateRecipient(name);
+                        Recipient recip = mapiNamespace.CreateRecipient(name);
 
                         if (recip != null)
                         {
@@ -347,9 +347,9 @@ namespace VALTETIA.OutlookAddinCommon
                         }
                     }
                 }
-                catch (System.Exception ex2)
+                catch (System.Exception ex)
                 {
-                    logger.Error("GetCalledPartyData Failure:", ex2);
+                    logger.Error("GetCalledPartyData Failure:", ex);
                 }
 
                 return cp;
