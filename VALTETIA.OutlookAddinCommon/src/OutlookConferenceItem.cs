@@ -143,7 +143,7 @@ namespace VALTETIA.OutlookAddinCommon
                 ConferenceConfiguration config = ApplicationConfiguration.UserConferenceDetails;               
                 if (config != null && config.ConferenceBridges.Count > 0)
                 {
-                    String[] conference = new String[2];
+                    String[] conference;
                     foreach (MatchedElement elm in elms)
                     {
                         // Only elements of the form "number,code" are checked against the
