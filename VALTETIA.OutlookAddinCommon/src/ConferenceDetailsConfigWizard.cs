@@ -120,7 +120,7 @@ namespace VALTETIA.OutlookAddinCommon
             get
             {
                 bool hasRun = false;
-                using (var collaborationKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Galdevia\\Collaboration"))
+                using (var collaborationKey = Registry.CurrentUser.CreateSubKey(ApplicationData.CollaborationKey))
                 {
                     using (var regKey = collaborationKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.Helper.ToString()))
                     {
@@ -136,7 +136,7 @@ namespace VALTETIA.OutlookAddinCommon
             {
                 // CreateSubKey opens the key, or creates it if it is missing, so the first write
                 // needs no setup.
-                using (var collaborationKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Galdevia\\Collaboration"))
+                using (var collaborationKey = Registry.CurrentUser.CreateSubKey(ApplicationData.CollaborationKey))
                 {
                     using (var regKey = collaborationKey.CreateSubKey(ApplicationData.CollaborationRegistryElement.Helper.ToString()))
                     {
